@@ -1,0 +1,21 @@
+using Modules.Core;
+using System.Windows;
+
+namespace QUABEVIK
+{
+    /// <summary>
+    /// Logika tła Okna podprogramu przegląd rejestracji.
+    /// </summary>
+    public class ExecuteListWindow : CloseBtnWindow
+    {
+        public ExecuteListWindow(POSClient obj, string tableName, Window owner)
+            : base(obj, tableName, owner)
+        {
+            // The registration list is shown by ExecuteListControl, hosted inside the
+            // CloseBtnWindow base.
+            ExecuteListControl inner = new ExecuteListControl(obj, tableName);
+
+            this.InnerContent = inner;
+        }
+    }
+}

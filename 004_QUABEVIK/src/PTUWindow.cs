@@ -1,0 +1,21 @@
+using Modules.Core;
+using Communication.Core;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace QUABEVIK
+{
+    public class PTUWindow : ReadWriteBtnWindow
+    {
+        /// <summary>
+        /// Read and write buttons around the tax-rate table editor.
+        /// </summary>
+        public PTUWindow(POSClient obj, string tableName, Window owner)
+            : base(obj, tableName, owner)
+		{
+            var items = new PTUControl(obj, tableName);
+			InnerContent = items;
+		}
+
+    }
+}
