@@ -601,15 +601,11 @@ namespace UI.Core
                 DataTable tablesInfo = infoTable.Copy();
                 tablesInfo.Rows.Clear();
 
-                // When ClearTables is not true, tablesInfo stays empty and no table is sent.
-                if (Equals(tableCheckWindow.ClearTables, true))
+                foreach (string tableName in tableCheckWindow.CheckedTables)
                 {
-                    foreach (string tableName in tableCheckWindow.CheckedTables)
-                    {
-                        // get description of table with name = tableName
-                        var tableInfo = infoTable.Select("name = '" + tableName + "'");
-                        tablesInfo.ImportRow(tableInfo[0]);
-                    }
+                    // get description of table with name = tableName
+                    var tableInfo = infoTable.Select("name = '" + tableName + "'");
+                    tablesInfo.ImportRow(tableInfo[0]);
                 }
 
                 // Sends in ascending "order" column order, because devices may need some tables
