@@ -44,6 +44,8 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL 5V", "THERMAL 5V 2.03", 2, 3, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL 5V FV", "THERMAL 5V FV 2.03", 2, 3, DeviceType.FiscalPrinter),
         };
 
         public static Thermal5V203Link Create()
@@ -66,6 +68,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL", "THERMAL 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static Thermal101Link Create()
@@ -88,6 +91,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL HS", "THERMAL HS 4.01", 4, 1, DeviceType.FiscalPrinter),
         };
 
         public static Thermal401Link Create()
@@ -110,6 +114,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("TEMO", "TEMO 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static Temo101Link Create()
@@ -132,6 +137,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("TEMO", "TEMO 1.02", 1, 2, DeviceType.FiscalPrinter),
         };
 
         public static Temo102Link Create()
@@ -154,6 +160,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL FV", "THERMAL FV 3.02 Th", 3, 2, DeviceType.FiscalPrinter),
         };
 
         public static ThermalFV302ThLink Create()
@@ -176,6 +183,11 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL FV EJ", "THERMAL FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL FV", "THERMAL FV 3.03 Th", 3, 3, DeviceType.FiscalPrinter),
+            new DeviceVersion("TEMO HS FV EJ", "TEMO HS FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("NIXDORF TH230+ FV EJ", "NIXDORF TH230+ FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("4610-1NR FV EJ", "4610-1NR FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalFVEJ101ThLink Create()
@@ -198,6 +210,9 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL A EJ", "THERMAL A EJ 4.01 Th", 4, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL A EJ", "THERMAL A EJ 4.02 Th", 4, 2, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL A EJ", "THERMAL A EJ 4.01 Th (XL)", 4, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalAEJ401ThLink Create()
@@ -220,6 +235,8 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL HD A", "THERMAL A HD 2.01 Th", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL XL A", "THERMAL A XL 3.01 Th", 3, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalAHD201ThLink Create()
@@ -242,6 +259,9 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("4610-1NR FV EJ", "4610-1NR FV EJ 2.01 Th", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL HD FV EJ", "THERMAL HD FV EJ 2.01 Th", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL XL2 FV EJ", "THERMAL XL2 FV EJ 3.03 Th", 3, 3, DeviceType.FiscalPrinter),
         };
 
         public static NR4610FVEJ201ThLink Create()
@@ -264,6 +284,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL HS T FV EJ", "THERMAL HS T FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalHSTFEJ101ThLink Create()
@@ -286,6 +307,7 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("COMBO DF", "COMBO DF 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static DF101Link Create()
@@ -295,7 +317,7 @@ namespace Communication.Thermal
 
         public override string Name
         {
-            get { return "DF"; }
+            get { return "COMBO DF"; }
         }
 
         public override DeviceVersion[] SupportedDevices
@@ -308,6 +330,8 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL FV", "THERMAL FV 3.02", 3, 2, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL HS FV", "THERMAL HS 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalFV302Link Create()
@@ -330,6 +354,14 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("THERMAL FV EJ", "THERMAL FV EJ 1.01", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL FV", "THERMAL FV 3.03", 3, 3, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL FV", "THERMAL FV 3.04", 3, 4, DeviceType.FiscalPrinter),
+            new DeviceVersion("NIXDORF TH230+ FV EJ", "NIXDORF TH230+ FV EJ 1.01", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("4610-1NR FV EJ", "4610-1NR FV EJ 1.01", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("TEMO HS FV EJ", "TEMO HS FV EJ 1.01", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL HD FV EJ", "THERMAL HD FV EJ 1.01", 1, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL XL FV EJ", "THERMAL FV EJ 1.01 (XL)", 1, 1, DeviceType.FiscalPrinter),
         };
 
         public static ThermalFVEJ101Link Create()
@@ -352,6 +384,12 @@ namespace Communication.Thermal
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("4610-1NR FV EJ", "4610-1NR FV EJ 2.01", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("TEMO HS FV EJ", "TEMO HS FV EJ 2.01", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("TEMO HS FV EJ", "TEMO HS FV EJ 2.01 BILET", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL HD FV EJ", "THERMAL HD FV EJ 2.01", 2, 1, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL HD FV EJ", "THERMAL HD FV EJ 2.02 BILET", 2, 2, DeviceType.FiscalPrinter),
+            new DeviceVersion("THERMAL XL2 FV EJ", "THERMAL XL2 FV EJ 3.03", 3, 3, DeviceType.FiscalPrinter),
         };
 
         public static NR4610FVEJ201Link Create()
