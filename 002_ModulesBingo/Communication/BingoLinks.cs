@@ -6,6 +6,8 @@ namespace Communication.Bingo
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("BINGO STD", "BINGO STD 1.01", 1, 1, DeviceType.CashRegister),
+            new DeviceVersion("ECR", "ECR 1.01", 1, 1, DeviceType.CashRegister)
         };
 
         public static Bingo101Link Create()
@@ -28,6 +30,7 @@ namespace Communication.Bingo
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("BINGO", "BINGO 2.01", 2, 1, DeviceType.CashRegister)
         };
 
         public static Bingo201Link Create()
@@ -50,6 +53,7 @@ namespace Communication.Bingo
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("BINGO", "BINGO 3.01", 3, 1, DeviceType.CashRegister)
         };
 
         public static Bingo301Link Create()
@@ -72,6 +76,7 @@ namespace Communication.Bingo
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("MOBILE", "MOBILE 1.02", 1, 2, DeviceType.CashRegister)
         };
 
         public static Mobile102Link Create()
@@ -94,6 +99,7 @@ namespace Communication.Bingo
     {
         private static readonly DeviceVersion[] Devices =
         {
+            new DeviceVersion("PERFEKT", "PERFEKT 1.01", 1, 1, DeviceType.CashRegister)
         };
 
         public static Perfekt101Link Create()
