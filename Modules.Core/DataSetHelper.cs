@@ -158,10 +158,10 @@ namespace Modules.Core
             return ds.Tables[Definition.TablesInfo].Select("canSend = true AND readOnly = false", "order");
         }
 
-        /// <summary>Tables the user edits, which a file keeps, in menu order.</summary>
+        /// <summary>Device data the user edits, which a file keeps, in menu order; not the actions.</summary>
         public static DataRow[] GetExportableTables(DataSet ds)
         {
-            return ds.Tables[Definition.TablesInfo].Select("readOnly = false AND button <> ''", "order");
+            return ds.Tables[Definition.TablesInfo].Select("readOnly = false AND button <> '' AND (canSend = true OR canReadAll = true)", "order");
         }
 
         public static int GetRecordCount(DataSet ds, string tableName)

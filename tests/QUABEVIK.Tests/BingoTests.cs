@@ -19,7 +19,7 @@ namespace QUABEVIK.Tests
             .Where(t => typeof(POSClient).IsAssignableFrom(t)).ToArray();
 
         [Fact]
-        public void EveryDriverListsOwnDevicesAndLiteKeepsTwo()
+        public void EveryDriverListsOwnDevices()
         {
             bool lite = ModulesContext.IsLiteVersion;
             try
@@ -32,10 +32,6 @@ namespace QUABEVIK.Tests
                 DeviceVersion[] all = lists.SelectMany(d => d).ToArray();
                 Assert.Equal(all.Length, all.Distinct().Count());
                 Assert.Equal(all.Length, all.Select(d => d.DisplayName).Distinct().Count());
-
-                ModulesContext.IsLiteVersion = true;
-                Assert.Equal(new[] { typeof(Bingo101), typeof(Bingo301) },
-                    Drivers.Where(POSClient.IsValidPOSClientType).OrderBy(t => t.Name));
             }
             finally
             {

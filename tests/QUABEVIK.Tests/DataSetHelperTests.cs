@@ -21,6 +21,7 @@ namespace QUABEVIK.Tests
             info.Rows.Add("plu", "PLU", 2, false, true, true, true);
             info.Rows.Add("header", "Nagłówek", 1, false, false, true, false);
             info.Rows.Add("hidden", null, 4, false, false, false, false);
+            info.Rows.Add("report", "Raport", 5, false, false, false, false);
             DataTable columns = ds.Tables.Add("columnInfo");
             columns.Columns.Add("name");
             columns.Columns.Add("order", typeof(int));
