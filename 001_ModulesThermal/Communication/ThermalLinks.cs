@@ -23,6 +23,11 @@ namespace Communication.Thermal
     /// </summary>
     public abstract class ThermalLink : Link
     {
+        protected ThermalLink(string name, DeviceVersion[] devices)
+            : base(name, devices)
+        {
+        }
+
         protected override object CreateStatus(int errorCode)
         {
             return new ThermalDeviceStatus { ErrorCode = errorCode };
@@ -34,6 +39,11 @@ namespace Communication.Thermal
     /// </summary>
     public abstract class DFLink : Link
     {
+        protected DFLink(string name, DeviceVersion[] devices)
+            : base(name, devices)
+        {
+        }
+
         protected override object CreateStatus(int errorCode)
         {
             return new DFDeviceStatus { Error = errorCode };
@@ -48,19 +58,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL 5V FV", "THERMAL 5V FV 2.03", 2, 3, DeviceType.FiscalPrinter),
         };
 
+        private Thermal5V203Link()
+            : base("THERMAL", Devices)
+        {
+        }
+
         public static Thermal5V203Link Create()
         {
             return new Thermal5V203Link();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -71,19 +76,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL", "THERMAL 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private Thermal101Link()
+            : base("THERMAL 1.01", Devices)
+        {
+        }
+
         public static Thermal101Link Create()
         {
             return new Thermal101Link();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL 1.01"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -94,19 +94,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL HS", "THERMAL HS 4.01", 4, 1, DeviceType.FiscalPrinter),
         };
 
+        private Thermal401Link()
+            : base("THERMAL HS", Devices)
+        {
+        }
+
         public static Thermal401Link Create()
         {
             return new Thermal401Link();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL HS"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -117,19 +112,14 @@ namespace Communication.Thermal
             new DeviceVersion("TEMO", "TEMO 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private Temo101Link()
+            : base("TEMO", Devices)
+        {
+        }
+
         public static Temo101Link Create()
         {
             return new Temo101Link();
-        }
-
-        public override string Name
-        {
-            get { return "TEMO"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -140,19 +130,14 @@ namespace Communication.Thermal
             new DeviceVersion("TEMO", "TEMO 1.02", 1, 2, DeviceType.FiscalPrinter),
         };
 
+        private Temo102Link()
+            : base("TEMO 1.02", Devices)
+        {
+        }
+
         public static Temo102Link Create()
         {
             return new Temo102Link();
-        }
-
-        public override string Name
-        {
-            get { return "TEMO 1.02"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -163,19 +148,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL FV", "THERMAL FV 3.02 Th", 3, 2, DeviceType.FiscalPrinter),
         };
 
+        private ThermalFV302ThLink()
+            : base("THERMAL FV Th", Devices)
+        {
+        }
+
         public static ThermalFV302ThLink Create()
         {
             return new ThermalFV302ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL FV Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -190,19 +170,14 @@ namespace Communication.Thermal
             new DeviceVersion("4610-1NR FV EJ", "4610-1NR FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalFVEJ101ThLink()
+            : base("THERMAL FV EJ Th", Devices)
+        {
+        }
+
         public static ThermalFVEJ101ThLink Create()
         {
             return new ThermalFVEJ101ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL FV EJ Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -215,19 +190,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL A EJ", "THERMAL A EJ 4.01 Th (XL)", 4, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalAEJ401ThLink()
+            : base("THERMAL A EJ Th", Devices)
+        {
+        }
+
         public static ThermalAEJ401ThLink Create()
         {
             return new ThermalAEJ401ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL A EJ Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -239,19 +209,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL XL A", "THERMAL A XL 3.01 Th", 3, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalAHD201ThLink()
+            : base("THERMAL A HD Th", Devices)
+        {
+        }
+
         public static ThermalAHD201ThLink Create()
         {
             return new ThermalAHD201ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL A HD Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -264,19 +229,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL XL2 FV EJ", "THERMAL XL2 FV EJ 3.03 Th", 3, 3, DeviceType.FiscalPrinter),
         };
 
+        private NR4610FVEJ201ThLink()
+            : base("NR4610 FV EJ Th", Devices)
+        {
+        }
+
         public static NR4610FVEJ201ThLink Create()
         {
             return new NR4610FVEJ201ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "NR4610 FV EJ Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -287,19 +247,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL HS T FV EJ", "THERMAL HS T FV EJ 1.01 Th", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalHSTFEJ101ThLink()
+            : base("THERMAL HS T FV EJ Th", Devices)
+        {
+        }
+
         public static ThermalHSTFEJ101ThLink Create()
         {
             return new ThermalHSTFEJ101ThLink();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL HS T FV EJ Th"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -310,19 +265,14 @@ namespace Communication.Thermal
             new DeviceVersion("COMBO DF", "COMBO DF 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private DF101Link()
+            : base("COMBO DF", Devices)
+        {
+        }
+
         public static DF101Link Create()
         {
             return new DF101Link();
-        }
-
-        public override string Name
-        {
-            get { return "COMBO DF"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -334,19 +284,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL HS FV", "THERMAL HS 1.01", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalFV302Link()
+            : base("THERMAL FV", Devices)
+        {
+        }
+
         public static ThermalFV302Link Create()
         {
             return new ThermalFV302Link();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL FV"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -364,19 +309,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL XL FV EJ", "THERMAL FV EJ 1.01 (XL)", 1, 1, DeviceType.FiscalPrinter),
         };
 
+        private ThermalFVEJ101Link()
+            : base("THERMAL FV EJ", Devices)
+        {
+        }
+
         public static ThermalFVEJ101Link Create()
         {
             return new ThermalFVEJ101Link();
-        }
-
-        public override string Name
-        {
-            get { return "THERMAL FV EJ"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -392,19 +332,14 @@ namespace Communication.Thermal
             new DeviceVersion("THERMAL XL2 FV EJ", "THERMAL XL2 FV EJ 3.03", 3, 3, DeviceType.FiscalPrinter),
         };
 
+        private NR4610FVEJ201Link()
+            : base("NR4610 FV EJ", Devices)
+        {
+        }
+
         public static NR4610FVEJ201Link Create()
         {
             return new NR4610FVEJ201Link();
-        }
-
-        public override string Name
-        {
-            get { return "NR4610 FV EJ"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 }

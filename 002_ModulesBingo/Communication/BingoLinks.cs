@@ -10,19 +10,14 @@ namespace Communication.Bingo
             new DeviceVersion("ECR", "ECR 1.01", 1, 1, DeviceType.CashRegister)
         };
 
+        private Bingo101Link()
+            : base("BINGO 1.01", Devices)
+        {
+        }
+
         public static Bingo101Link Create()
         {
             return new Bingo101Link();
-        }
-
-        public override string Name
-        {
-            get { return "BINGO 1.01"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -33,19 +28,14 @@ namespace Communication.Bingo
             new DeviceVersion("BINGO", "BINGO 2.01", 2, 1, DeviceType.CashRegister)
         };
 
+        private Bingo201Link()
+            : base("BINGO 2.01", Devices)
+        {
+        }
+
         public static Bingo201Link Create()
         {
             return new Bingo201Link();
-        }
-
-        public override string Name
-        {
-            get { return "BINGO 2.01"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -56,19 +46,14 @@ namespace Communication.Bingo
             new DeviceVersion("BINGO", "BINGO 3.01", 3, 1, DeviceType.CashRegister)
         };
 
+        private Bingo301Link()
+            : base("BINGO 3.01", Devices)
+        {
+        }
+
         public static Bingo301Link Create()
         {
             return new Bingo301Link();
-        }
-
-        public override string Name
-        {
-            get { return "BINGO 3.01"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -79,19 +64,14 @@ namespace Communication.Bingo
             new DeviceVersion("MOBILE", "MOBILE 1.02", 1, 2, DeviceType.CashRegister)
         };
 
+        private Mobile102Link()
+            : base("MOBILE 1.02", Devices)
+        {
+        }
+
         public static Mobile102Link Create()
         {
             return new Mobile102Link();
-        }
-
-        public override string Name
-        {
-            get { return "MOBILE 1.02"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 
@@ -102,19 +82,14 @@ namespace Communication.Bingo
             new DeviceVersion("PERFEKT", "PERFEKT 1.01", 1, 1, DeviceType.CashRegister)
         };
 
+        private Perfekt101Link()
+            : base("PERFEKT 1.01", Devices)
+        {
+        }
+
         public static Perfekt101Link Create()
         {
             return new Perfekt101Link();
-        }
-
-        public override string Name
-        {
-            get { return "PERFEKT 1.01"; }
-        }
-
-        public override DeviceVersion[] SupportedDevices
-        {
-            get { return Devices; }
         }
     }
 }

@@ -15,9 +15,16 @@ namespace Communication.Core
         private SerialPort port;
         private int exchanges;
 
-        public abstract string Name { get; }
+        protected Link(string name, DeviceVersion[] supportedDevices)
+        {
+            Name = name;
+            SupportedDevices = supportedDevices;
+        }
 
-        public abstract DeviceVersion[] SupportedDevices { get; }
+        public string Name { get; private set; }
+
+        /// <summary>The devices the link talks to; the same instances on every link of a kind.</summary>
+        public DeviceVersion[] SupportedDevices { get; private set; }
 
         /// <summary>
         /// The status object the family hands back with a device error, or null.

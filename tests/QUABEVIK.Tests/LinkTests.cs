@@ -10,8 +10,7 @@ namespace QUABEVIK.Tests
     {
         private class TestLink : Link
         {
-            public override string Name { get { return "TEST"; } }
-            public override DeviceVersion[] SupportedDevices { get { return new DeviceVersion[0]; } }
+            public TestLink() : base("TEST", new DeviceVersion[0]) { }
             protected override object CreateStatus(int errorCode) { return "status " + errorCode; }
         }
 
