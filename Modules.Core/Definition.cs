@@ -132,6 +132,9 @@ namespace Modules.Core
             MergeRows(target.Tables[ColumnInfo], definition.Tables[ColumnInfo], "name",
                 name => name.IndexOf('_') > 0 && skip.Contains(name.Substring(0, name.IndexOf('_'))));
             MergeRows(target.Tables[Orders], definition.Tables[Orders], "name", name => skip.Contains(name));
+            // A family's error list replaces the one it inherits.
+            if (definition.Tables[Errors].Rows.Count > 0)
+                target.Tables[Errors].Clear();
             MergeRows(target.Tables[Errors], definition.Tables[Errors], "code", name => false);
             target.AcceptChanges();
         }

@@ -31,7 +31,12 @@ namespace QUABEVIK.Tests
             for (int i = 0; i < 100 && !(File.Exists(Port) && File.Exists(far)); i++)
                 Thread.Sleep(50);
             var device = new Device(File.Exists(deviceFile) ? deviceFile : Path.Combine(AppContext.BaseDirectory, "devices", deviceFile));
-            thread = new Thread(() => device.Serve(far, stop.Token)) { IsBackground = true };
+            // A failure of the device shows as a timeout of the test's exchange, not as a crash of the test run.
+            thread = new Thread(() =>
+            {
+                try { device.Serve(far, stop.Token); }
+                catch (Exception e) { Console.Error.WriteLine("Device stand-in stopped: " + e); }
+            }) { IsBackground = true };
             thread.Start();
         }
 
@@ -52,8 +57,8 @@ namespace QUABEVIK.Tests
         {
             stop.Cancel();
             thread.Join(2000);
-            if (!socat.HasExited)
-                socat.Kill();
+            try { socat.Kill(); }
+            catch (InvalidOperationException) { }
             socat.Dispose();
             Directory.Delete(folder, true);
         }

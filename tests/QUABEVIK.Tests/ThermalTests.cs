@@ -145,6 +145,7 @@ namespace QUABEVIK.Tests
                 Assert.True(Send(df, "SaleCheck", "Mleko", 23.0, 2.5).IsSuccess);
                 CommResult refused = Send(df, "SaleCheck", "Mleko", 8.0, 2.5);
                 Assert.Equal(2106, ((DFDeviceStatus)refused.Status).Error);
+                Assert.Null(df.GetErrorMessage(18)); // the DF list replaces the thermal one
                 Assert.Equal(2106, Send(df, "FVCheck", "Mleko", 5.0, 2.5).ErrorCode);
                 df.dataSet.Tables["SalePLU"].Rows[0].ItemArray = new object[] { "Mleko", 0.0, false, "" };
                 Assert.Equal(new object[] { "Mleko", 0.0, true, "23.00" }, Read(df, "SalePLU"));
