@@ -15,12 +15,13 @@ namespace DeviceStandIn
     /// <summary>
     /// A device answering the orders of the program's links, framed as <see cref="Frame"/> says.
     /// An order ending in "set" or "send" keeps its packet under the order's stem (rows whose
-    /// first field is a number are kept one per number); one ending in "get" or "read" answers
-    /// what its stem keeps, fitted to the device's starting answer where the device file gives
-    /// one, and with a [from, to] packet only the rows numbered in that range; one ending in
-    /// "del" or "delete" drops the rows with the numbers it names. PLU sales are checked against
-    /// the rate each PLU name was first sold with. Any other order is an action and is
-    /// acknowledged.
+    /// first field is a number followed by more fields are kept one per number, a one-value
+    /// setting replaces what was kept); one ending in "get" or "read" answers what its stem
+    /// keeps, fitted to the device's starting answer where the device file gives one, and with
+    /// a [from, to] packet only the rows numbered in that range; a read whose stem ends in
+    /// "zero" answers the plain read and then empties it. One ending in "del" or "delete"
+    /// drops the rows with the numbers it names. PLU sales are checked against the rate each
+    /// PLU name was first sold with. Any other order is an action and is acknowledged.
     ///
     /// The device file, one directive a line ('#' starts a comment):
     ///   answer ORDER        the starting answer of a read, one list a line after it (fields in the
@@ -29,6 +30,7 @@ namespace DeviceStandIn
     ///                       refused with CODE
     ///   pluquery ORDER      answers [known 1/0, the name's rate as "0.00" text or "?"]
     ///   invalid CODE        the code for input the device cannot take (a sale without a name)
+    ///   clock ORDER         answers [the stand-in's current time]
     /// </summary>
     public class Device
     {
@@ -36,6 +38,7 @@ namespace DeviceStandIn
         private readonly Dictionary<string, List<IList<object>>> kept = new Dictionary<string, List<IList<object>>>();
         private readonly Dictionary<string, int> pluChecks = new Dictionary<string, int>();
         private readonly HashSet<string> pluQueries = new HashSet<string>();
+        private readonly HashSet<string> clocks = new HashSet<string>();
         private readonly Dictionary<string, object> pluRates = new Dictionary<string, object>();
         private readonly int invalidCode = 1;
         private static readonly string[] KeepSuffixes = { "send", "set" };
@@ -61,6 +64,9 @@ namespace DeviceStandIn
                         break;
                     case "pluquery":
                         pluQueries.Add(words[1]);
+                        break;
+                    case "clock":
+                        clocks.Add(words[1]);
                         break;
                     case "invalid":
                         invalidCode = int.Parse(words[1]);
@@ -113,6 +119,8 @@ namespace DeviceStandIn
                 return CheckPlu(packet, pluChecks[order]);
             if (pluQueries.Contains(order))
                 return QueryPlu(packet);
+            if (clocks.Contains(order))
+                return Frame.Encode("0", new List<IList<object>> { new List<object> { DateTime.Now } });
             string stem = Stem(order);
             string lower = order.ToLowerInvariant();
             if (KeepSuffixes.Any(lower.EndsWith))
@@ -120,7 +128,14 @@ namespace DeviceStandIn
             else if (DeleteSuffixes.Any(lower.EndsWith))
                 Delete(stem, packet);
             else if (ReadSuffixes.Any(lower.EndsWith))
-                return Frame.Encode("0", Read(stem, packet));
+            {
+                bool zero = stem.EndsWith("zero");
+                stem = zero ? stem.Substring(0, stem.Length - 4) : stem;
+                string answer = Frame.Encode("0", Read(stem, packet));
+                if (zero)
+                    kept[stem] = starting[stem] = new List<IList<object>>();
+                return answer;
+            }
             return "0";
         }
 
@@ -133,7 +148,7 @@ namespace DeviceStandIn
 
         private static bool Numbered(IList<IList<object>> lists)
         {
-            return lists.Count > 0 && lists.All(l => l.Count > 0 && l[0] is int);
+            return lists.Count > 0 && lists.All(l => l.Count > 1 && l[0] is int);
         }
 
         private void Keep(string stem, List<IList<object>> packet)

@@ -119,6 +119,7 @@ namespace QUABEVIK.Tests
                 DataTable stats = client.dataSet.Tables["stats"];
                 Assert.Equal(2, stats.Rows.Count);
                 Assert.Equal(new object[] { 2, "Chleb", 5.0, 21.5 }, stats.Rows[1].ItemArray);
+                Assert.Equal(0, client.GetAll(client.dataSet, "stats").Tables["stats"].Rows.Count);
             }
         }
     }

@@ -117,6 +117,7 @@ namespace QUABEVIK.Tests
                 df.dataSet.Tables["PTU"].Rows[0].ItemArray = rates;
                 Assert.True(df.SendPTU(df.dataSet.Tables["PTU"], new DateTime(2025, 6, 1)).IsSuccess);
                 Assert.Equal(rates, Read(df, "PTU"));
+                Assert.Empty(df.CheckTimeWithLocal((DateTime)Read(df, "DateTime")[0]));
             }
         }
 
@@ -169,6 +170,8 @@ namespace QUABEVIK.Tests
                 Assert.True(Send(hd, "PrnWidth", 0).IsSuccess);
                 Assert.True(hd.SendAll(hd.dataSet, "header").IsSuccess);
                 Assert.Equal(new object[] { false, false, false, false, false, "SKLEP", 56 }, Read(hd, "header"));
+                Assert.True(Send(hd, "PrnWidth", 1).IsSuccess);
+                Assert.Equal(CommResultEnum.ProgramError, hd.SendAll(hd.dataSet, "header").Result);
             }
         }
 
