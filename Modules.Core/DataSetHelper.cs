@@ -192,11 +192,11 @@ namespace Modules.Core
 
         /// <summary>
         /// Pads the text with spaces on both sides to <paramref name="width"/>, the extra space
-        /// on the right; text as wide as that or wider stays as it is.
+        /// on the right; blank text, and text as wide as that or wider, stays as it is.
         /// </summary>
         public static string AddCenter(this string text, int width)
         {
-            if (text.Length >= width)
+            if (text.Length >= width || text.Trim(' ').Length == 0)
                 return text;
             int left = (width - text.Length) / 2;
             return new string(' ', left) + text + new string(' ', width - text.Length - left);

@@ -72,12 +72,27 @@ namespace QUABEVIK.Tests
                 header = centred.dataSet.Tables["header"];
                 header.Rows[0].ItemArray = new object[] { true, "SKLEP" };
                 header.Rows[1].ItemArray = new object[] { false, " ul. Polna 1" };
+                header.Rows[3].ItemArray = new object[] { true, "" };
                 Assert.True(centred.SendAll(centred.dataSet, "header").IsSuccess);
                 read = centred.GetAll(centred.dataSet, "header").Tables["header"];
                 Assert.Equal(new object[] { true, "SKLEP" }, read.Rows[0].ItemArray);
                 Assert.Equal(new object[] { false, " ul. Polna 1" }, read.Rows[1].ItemArray);
+                Assert.Equal("", read.Rows[3]["header_content"]);
                 Assert.Equal(new object[] { false, "" }, read.Rows[5].ItemArray);
             }
+        }
+
+        [Fact]
+        public void Ecr101KeysWithoutAFunctionAreValid()
+        {
+            POSClient client = POSClient.CreatePOSClient(typeof(ECR101), true);
+            DataTable keys = client.dataSet.Tables["keys"];
+            keys.Rows.Add(1, 1, 5, 0, 0, 0.0);
+            keys.Rows.Add(2, 2, 0, 3, 0, 0.0);
+            keys.Rows.Add(3, 3, 0, 0, 3, 10.0);
+            Assert.Equal(0, client.GetWarningsCount("keys"));
+            keys.Rows.Add(4, 3, 0, 0, 9, 0.0);
+            Assert.Equal(1, client.GetWarningsCount("keys"));
         }
 
         [Fact]
