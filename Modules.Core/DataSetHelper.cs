@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace Modules.Core
 {
@@ -94,18 +95,40 @@ namespace Modules.Core
                 row[rowStart + i] = values[valuesStart + i] ?? DBNull.Value;
         }
 
+        /// <summary>Columns of the PLU detail tables that hold the number of a PLU.</summary>
+        private static readonly string[] PLUReferences = { "PLUEAN_PLU_id", "PLUZestaw_PLU_id", "PLUZestaw_numer" };
+
+        /// <summary>
+        /// The tables merged into each data set in the current go (one read or import of several
+        /// tables, each merged once), with the rows added and the PLU numbers given anew.
+        /// </summary>
+        private static readonly ConditionalWeakTable<DataSet, List<Merged>> Goes = new ConditionalWeakTable<DataSet, List<Merged>>();
+
+        private class Merged
+        {
+            public string Table;
+            public readonly List<DataRow> Rows = new List<DataRow>();
+            public readonly Dictionary<object, object> Numbers = new Dictionary<object, object>();
+        }
+
         /// <summary>
         /// Puts the rows of each table of <paramref name="source"/> into the table of the same
         /// name. With <paramref name="overwrite"/> the old rows go; otherwise the rows are added
-        /// and a row whose number (an integer first column) is taken gets the next free one.
+        /// and a row whose number (an integer first column) is taken gets the next free one. The
+        /// PLU detail rows merged in the same go, before or after their PLUs, follow a PLU given
+        /// a new number.
         /// </summary>
         public static void MergeDataSets(DataSet source, DataSet destination, bool overwrite)
         {
+            List<Merged> go = Goes.GetOrCreateValue(destination);
             foreach (DataTable from in source.Tables)
             {
                 DataTable to = destination.Tables[from.TableName];
                 if (to == null)
                     continue;
+                // A table merged again starts a new go after its earlier merge.
+                go.RemoveRange(0, go.FindIndex(m => m.Table == from.TableName) + 1);
+                var merged = new Merged { Table = from.TableName };
                 if (overwrite)
                     to.Rows.Clear();
                 bool numbered = !overwrite && IsNumbered(to);
@@ -118,10 +141,32 @@ namespace Modules.Core
                         if (to.Columns.Contains(column.ColumnName))
                             added[column.ColumnName] = row[column];
                     if (numbered && !added.IsNull(0) && to.Select(to.Columns[0].ColumnName + " = " + added[0]).Length > 0)
+                    {
+                        object number = added[0];
                         added[0] = NextFreeNumber(to);
+                        merged.Numbers[number] = added[0];
+                    }
                     to.Rows.Add(added);
+                    merged.Rows.Add(added);
                 }
+                foreach (Merged earlier in go)
+                {
+                    if (merged.Table == "PLUcodes")
+                        Renumber(earlier.Rows, merged.Numbers);
+                    else if (earlier.Table == "PLUcodes")
+                        Renumber(merged.Rows, earlier.Numbers);
+                }
+                go.Add(merged);
             }
+        }
+
+        private static void Renumber(IEnumerable<DataRow> rows, Dictionary<object, object> numbers)
+        {
+            object number;
+            foreach (DataRow row in rows.Where(r => r.RowState != DataRowState.Deleted && r.RowState != DataRowState.Detached))
+                foreach (string column in PLUReferences.Where(row.Table.Columns.Contains))
+                    if (numbers.TryGetValue(row[column], out number))
+                        row[column] = number;
         }
 
         /// <summary>

@@ -160,12 +160,14 @@ namespace Modules.Core
         {
             var values = Live(table).Where(r => !IsEmpty(r[column]))
                 .Select(r => new KeyValuePair<object, DataRow>(convert((T1)r[column]), r)).ToList();
+            Dictionary<object, DataRow> masters = detailTables.Length == 0 ? null
+                : Live(table).GroupBy(m => m[idColumn]).ToDictionary(g => g.Key, g => g.First());
             for (int i = 0; i < detailTables.Length; i++)
             {
                 foreach (DataRow detail in Live(detailTables[i]).Where(r => !IsEmpty(r[detailColumns[i]])))
                 {
-                    DataRow master = Live(table).FirstOrDefault(m => Equals(m[idColumn], detail[detailIdColumns[i]]));
-                    if (master != null)
+                    DataRow master;
+                    if (masters.TryGetValue(detail[detailIdColumns[i]], out master))
                         values.Add(new KeyValuePair<object, DataRow>(convert((T1)detail[detailColumns[i]]), master));
                 }
             }

@@ -109,6 +109,11 @@ namespace QUABEVIK
             var font = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.NOT_EMBEDDED), 9);
             var bold = new Font(BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, BaseFont.NOT_EMBEDDED), 9);
             var pdfTable = new PdfPTable(lines[0].Length) { WidthPercentage = 100, HeaderRows = 1, SpacingBefore = 10 };
+            // Each column as wide as its longest text, header or value; where that is wider than the
+            // page, the headers wrap between their words, and the values stay whole.
+            Func<bool, float[]> widths = words => lines[0].Select((c, i) => lines.Skip(1).Select(l => l[i])
+                .Concat(words ? c.Split(' ') : new[] { c }).Max(t => bold.BaseFont.GetWidthPoint(t, 9)) + 4).ToArray();
+            pdfTable.SetWidths(widths(false).Sum() > PageSize.A4.Rotate().Width - 60 ? widths(true) : widths(false));
             for (int i = 0; i < lines.Count; i++)
                 foreach (string text in lines[i])
                     pdfTable.AddCell(new Phrase(text, i == 0 ? bold : font));

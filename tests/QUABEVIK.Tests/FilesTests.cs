@@ -66,6 +66,22 @@ namespace QUABEVIK.Tests
         }
 
         [Fact]
+        public void RenumberedPluKeepsItsBarcodesAndSetContents()
+        {
+            POSClient file = ProgramTests.Plu(Client<Bingo201>(), "Chleb", "Masło", "Mleko");
+            file.dataSet.Tables["PLUEAN"].Rows.Add(1, 3, "5900000000017");
+            file.dataSet.Tables["PLUZestaw"].Rows.Add(1, 3, 2, 1.0);
+            POSClient local = ProgramTests.Plu(Client<Bingo201>(), "Woda", "Sok", "Ser żółty");
+            local.dataSet.Tables["PLUEAN"].Rows.Add(1, 3, "5900000000024");
+
+            // As the read window lists them, by caption: "Kody dodatkowe", "Kody PLU", "Zawartość zestawów".
+            ImportHelper.ImportData(local, file.dataSet, new ArrayList { "PLUEAN", "PLUcodes", "PLUZestaw" }, true);
+            Assert.Equal(6, local.dataSet.Tables["PLUcodes"].Select("PLUcodes_name = 'Mleko'")[0][0]);
+            Assert.Equal(new object[] { 3, 6 }, local.dataSet.Tables["PLUEAN"].Rows.Cast<DataRow>().Select(r => r["PLUEAN_PLU_id"]));
+            Assert.Equal(new object[] { 6, 5 }, local.dataSet.Tables["PLUZestaw"].Rows[0].ItemArray.Skip(1).Take(2));
+        }
+
+        [Fact]
         public void WritersSaveVisibleColumnsWithDisplayNames()
         {
             CultureInfo.CurrentCulture = new CultureInfo("pl-PL");
@@ -89,12 +105,13 @@ namespace QUABEVIK.Tests
             new NPSCSVWriter(client, ",").WriteSelected(file, device, client.dataSet, plu);
             Assert.Equal("1,Zażółć gęślą,,A,\"2,5\",0,0,False,0,0,0,0", File.ReadAllLines(file)[1]);
 
+            plu.Rows[0]["PLUcodes_KodKreskowy"] = "5900000000017";
             new QUABEVIKPdfWriter(client).WriteSelected(file, device, client.dataSet, plu, plu.Rows.Cast<DataRow>().Take(1).ToList());
             using (PdfDocument pdf = PdfDocument.Open(file))
             {
                 string text = string.Join(" ", pdf.GetPage(1).GetWords().Select(w => w.Text));
                 Assert.StartsWith("BINGO 3.01 - Kody PLU Nr PLU Nazwa", text);
-                Assert.Contains("1 Zażółć gęślą A 2,5", text);
+                Assert.Contains("1 Zażółć gęślą 5900000000017 A 2,5", text);
                 Assert.DoesNotContain("Wiejski", text);
             }
         }

@@ -17,7 +17,7 @@ namespace QUABEVIK.Tests
     [Collection("ModulesContext")]
     public class ProgramTests
     {
-        private static POSClient Plu(POSClient client, params object[] names)
+        internal static POSClient Plu(POSClient client, params object[] names)
         {
             DataTable plu = client.dataSet.Tables["PLUcodes"];
             for (int i = 0; i < names.Length; i++)
