@@ -20,6 +20,7 @@ namespace QUABEVIK
             ModulesContext.ApplicationName = "QUABEVIK";
 
             var wnd = new MainMenu();
+            wnd.Title = ModulesContext.ApplicationName;
             MainWindow = wnd;
             var cw = new ConfigWindow(wnd.DeviceVersions, true, true);
             if (cw.ShowDialog() == true)

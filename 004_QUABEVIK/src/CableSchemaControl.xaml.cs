@@ -6,7 +6,7 @@ namespace QUABEVIK
 	public partial class CableSchemaControl
 	{
 		/// <summary>
-		/// Only loads the XAML; the control's layout is an empty grid.
+		/// Only loads the XAML; it shows the picture and description of the schema in its DataContext.
 		/// </summary>
 		public CableSchemaControl()
 		{

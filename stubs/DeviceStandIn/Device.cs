@@ -31,6 +31,7 @@ namespace DeviceStandIn
     ///   pluquery ORDER      answers [known 1/0, the name's rate as "0.00" text or "?"]
     ///   invalid CODE        the code for input the device cannot take (a sale without a name)
     ///   clock ORDER         answers [the stand-in's current time]
+    ///   named ORDER FIELD   a send of ORDER with an empty field FIELD (from 0) is refused as invalid
     /// </summary>
     public class Device
     {
@@ -39,6 +40,7 @@ namespace DeviceStandIn
         private readonly Dictionary<string, int> pluChecks = new Dictionary<string, int>();
         private readonly HashSet<string> pluQueries = new HashSet<string>();
         private readonly HashSet<string> clocks = new HashSet<string>();
+        private readonly Dictionary<string, int> named = new Dictionary<string, int>();
         private readonly Dictionary<string, object> pluRates = new Dictionary<string, object>();
         private readonly int invalidCode = 1;
         private static readonly string[] KeepSuffixes = { "send", "set" };
@@ -64,6 +66,9 @@ namespace DeviceStandIn
                         break;
                     case "pluquery":
                         pluQueries.Add(words[1]);
+                        break;
+                    case "named":
+                        named[words[1]] = int.Parse(words[2]);
                         break;
                     case "clock":
                         clocks.Add(words[1]);
@@ -119,6 +124,9 @@ namespace DeviceStandIn
                 return CheckPlu(packet, pluChecks[order]);
             if (pluQueries.Contains(order))
                 return QueryPlu(packet);
+            int field;
+            if (named.TryGetValue(order, out field) && packet.Any(l => l.Count <= field || Convert.ToString(l[field]).Trim().Length == 0))
+                return invalidCode.ToString(CultureInfo.InvariantCulture);
             if (clocks.Contains(order))
                 return Frame.Encode("0", new List<IList<object>> { new List<object> { DateTime.Now } });
             string stem = Stem(order);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Communication.Core;
 using Modules.Bingo;
 using Modules.Core;
 using Modules.Thermal;
@@ -77,6 +78,21 @@ namespace QUABEVIK.Tests
             Assert.Equal(2, client.GetWarningsCount("PLUcodes"));
             Assert.Equal(2, client.GetInfosCount("PLUcodes"));
             Assert.Equal(0, client.GetInfosCount("header"));
+        }
+
+        [Fact]
+        public void FailedSendNamesTheFailingRowOfTheTable()
+        {
+            using (var device = new StandIn("bingo.txt"))
+            {
+                POSClient client = Plu(device.Client<Bingo301>(), "Mleko", "Chleb", "Masło", "", "Ser");
+                DataTable plu = client.dataSet.Tables["PLUcodes"];
+                plu.AcceptChanges();
+                plu.Rows[1].Delete();
+                CommResult result = client.SendAll(client.dataSet, "PLUcodes");
+                Assert.Equal(CommResultEnum.PrinterOrDrawerError, result.Result);
+                Assert.Equal(4, result.Exchanges);
+            }
         }
 
         [Fact]
