@@ -233,8 +233,9 @@ namespace Modules.Bingo
         /// </summary>
         protected virtual DataTable headerPackRead(List<IList<object>> header)
         {
-            // The copy keeps the schema and row count of the model's header table, and the row
-            // count is also the offset to the texts.
+            // The copy keeps the schema and row count of the model's header table. The packet holds
+            // one flag per line the device keeps, then as many texts, so half its length is the
+            // offset to the texts.
             DataTable tab = dataSet.Tables["header"].Copy();
 
             // Expects at least one packet, because First throws on an empty list.
@@ -246,10 +247,10 @@ namespace Modules.Bingo
 
                 // Rows with no matching entry in the read are reset to not stretched and empty
                 // text.
-                if (x < head_txt.Count)
+                if (x < head_txt.Count / 2)
                 {
                     vert = (bool) head_txt[x];
-                    content = (string) head_txt[x + tab.Rows.Count];
+                    content = (string) head_txt[x + head_txt.Count / 2];
                 }
 
                 tab.Rows[x]["header_content"] = content;
@@ -394,10 +395,10 @@ namespace Modules.Bingo
                 bool vert = false;
                 var content = string.Empty;
 
-                if (x < head_txt.Count)
+                if (x < head_txt.Count / 2)
                 {
                     vert = (bool) head_txt[x];
-                    content = (string) head_txt[x + tab.Rows.Count];
+                    content = (string) head_txt[x + head_txt.Count / 2];
                 }
 
                 tab.Rows[x]["header_content"] = content;

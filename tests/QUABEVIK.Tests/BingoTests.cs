@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using Communication.Core;
 using Modules.Bingo;
@@ -80,6 +81,19 @@ namespace QUABEVIK.Tests
                 Assert.Equal("", read.Rows[3]["header_content"]);
                 Assert.Equal(new object[] { false, "" }, read.Rows[5].ItemArray);
             }
+
+            // A device that keeps fewer lines than the table has rows: the missing rows are reset.
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "answer HeaderGet\nb1\tb0\tsSKLEP\tsul. Polna 1\n");
+            using (var device = new StandIn(file))
+                foreach (POSClient client in new POSClient[] { device.Client<Bingo301>(), device.Client<Perfekt101>() })
+                {
+                    DataTable read = client.GetAll(client.dataSet, "header").Tables["header"];
+                    Assert.Equal(new object[] { true, "SKLEP" }, read.Rows[0].ItemArray);
+                    Assert.Equal(new object[] { false, "ul. Polna 1" }, read.Rows[1].ItemArray);
+                    Assert.Equal(new object[] { false, "" }, read.Rows[5].ItemArray);
+                }
+            File.Delete(file);
         }
 
         [Fact]
