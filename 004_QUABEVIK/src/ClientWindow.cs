@@ -12,8 +12,8 @@ using Modules.Core;
 namespace QUABEVIK
 {
     /// <summary>
-    /// Base window tied to one client and one table. Subclasses supply the content host through
-    /// ContentPlaceholder.
+    /// Base window tied to one client and one table. Subclasses may supply the content host
+    /// through ContentPlaceholder.
     /// </summary>
     public class ClientWindow : Window
     {
@@ -53,8 +53,8 @@ namespace QUABEVIK
             protected set
             {
                 innerContent = value;
-                // ContentPlaceholder returns null in this class, so a subclass must override it
-                // before InnerContent is assigned.
+                // A subclass may override ContentPlaceholder; in this class the window itself
+                // holds the content.
                 ContentPlaceholder.Content = value;
             }
         }
@@ -63,7 +63,7 @@ namespace QUABEVIK
         {
             get
             {
-                return null;
+                return this;
             }
         }
 

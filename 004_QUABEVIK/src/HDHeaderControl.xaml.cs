@@ -278,6 +278,8 @@ namespace QUABEVIK
 		private void AddLineProperties(FrameworkElementFactory grid)
 		{
 			DataTable table = this.client.dataSet.Tables[this.tableName];
+			// Disabled columns have no header column, so row cells count only the enabled ones.
+			int columnNo = 0;
 			for (int i = 0; i < table.Columns.Count; ++i)
 			{
 				DataColumn column = table.Columns[i];
@@ -287,11 +289,11 @@ namespace QUABEVIK
 				}
 				if (!column.ColumnName.Equals(this.headerCol))
 				{
-					grid.AppendChild(GetLineProperty(column, i + 1));
+					grid.AppendChild(GetLineProperty(column, ++columnNo));
 				}
 				else
 				{
-					grid.AppendChild(GetHeaderContent(i + 1));
+					grid.AppendChild(GetHeaderContent(++columnNo));
 				}
 			}
 		}
@@ -346,6 +348,8 @@ namespace QUABEVIK
 						BitmapImage source = new BitmapImage();
 						source.BeginInit();
 						source.StreamSource = stream;
+						// Decoded at EndInit, before the stream is disposed.
+						source.CacheOption = BitmapCacheOption.OnLoad;
 						source.EndInit();
 						img.Source = source;
 						img.SetValue(Grid.ColumnProperty, columnNo);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -100,9 +101,10 @@ namespace QUABEVIK
                 {
                     subGrupExist = true;
                     // The last dependant with its own dependants wins. Only one sub-case column
-                    // and one subTab are kept, and every sub-group ends up in the shared subGroups
-                    // dictionary.
+                    // and one subTab are kept, and subGroups holds the sub-groups of that
+                    // dependant alone, which its own TabControl takes.
                     _subCaseColName = dep["name"].ToString();
+                    subGroups.Clear();
                     MakeSubGroup(subDepends, dataSet);
 
                     TabControl tab = new TabControl();
@@ -137,10 +139,9 @@ namespace QUABEVIK
                     AddControl(grid, relationship, dep["name"].ToString(), false, subGrupExist);
 
                     AddToMainGroup(mainGroups, subKey, header, grid);
-                    // The same subTab instance is added to every key's group. A UIElement can have
-                    // only one logical parent, so this only works while each case value gets its
-                    // own subTab. A dependVal listing several values would try to reparent it.
-                    if(subDepends.Length!=0) AddToMainGroup(mainGroups, subKey, header, subTab);
+                    // A UIElement can have only one logical parent, so every key's group gets a
+                    // holder of this subTab, which takes it when its group is shown.
+                    if(subDepends.Length!=0) AddToMainGroup(mainGroups, subKey, header, new ContentControl { Tag = subTab });
                 }
             }
         }
@@ -348,7 +349,8 @@ namespace QUABEVIK
         /// </summary>
         private void dataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (masterGrid.SelectedItems.Count == 1 && !masterGrid.SelectedItem.Equals(CollectionView.NewItemPlaceholder))
+            // Without a main column that has dependants there is no case column and no side panel.
+            if (masterGrid.SelectedItems.Count == 1 && !masterGrid.SelectedItem.Equals(CollectionView.NewItemPlaceholder) && _mainCaseColName != "")
             {
                 var dataRowView = masterGrid.SelectedItem as DataRowView;
                 if (dataRowView != null)
@@ -360,7 +362,7 @@ namespace QUABEVIK
                         var stackPanel = mainGroups[casa[_mainCaseColName].ToString()];
                         // The panel is rebuilt only when the group changes. This avoids clearing
                         // fields again on every cell move within a row of the same case.
-                        if (!IfAlreadyShown(stackPanel.Header))
+                        if (!IfAlreadyShown(stackPanel))
                         {
                             foreach (DataRow dr in client.dataSet.Tables["columnInfo"].Select("name LIKE '" + tabName + "_%' AND dependsOn <> ''"))
                             {
@@ -377,6 +379,13 @@ namespace QUABEVIK
 
                             sidePanel.Children.Clear();
                             sidePanel.Children.Add(stackPanel);
+                            foreach (ContentControl holder in ((StackPanel)stackPanel.Content).Children.OfType<ContentControl>())
+                            {
+                                var shared = (TabControl)holder.Tag;
+                                if (shared.Parent is ContentControl)
+                                    ((ContentControl)shared.Parent).Content = null;
+                                holder.Content = shared;
+                            }
                         }
                     }
                     else
@@ -414,16 +423,16 @@ namespace QUABEVIK
             }
         }
 
-        private bool IfAlreadyShown(object header)
+        private bool IfAlreadyShown(GroupBox group)
         {
             GroupBox groupBox = new GroupBox();
             if (sidePanel.Children != null && sidePanel.Children.Count > 0 && sidePanel.Children[0] is GroupBox)
             {
                 groupBox = (sidePanel.Children[0] as GroupBox);
             }
-            // Reference comparison on object. This matches only when the shown group's Header is
-            // the same instance, which holds because both come from the same groupName strings.
-            if (groupBox.Header != header)
+            // Compares the groups themselves: the groups of several case values of one dependant
+            // share one header string.
+            if (groupBox != group)
             {
                 return false;
             }

@@ -64,7 +64,8 @@ namespace QUABEVIK
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The form is built on Loaded, not in the constructor, so it is rebuilt each time the
-            // control is loaded again and children are added to the same panel.
+            // control is loaded again, on an emptied panel.
+            wrapPanel.Children.Clear();
             CreateForm(client, client.dataSet.Tables[tabName]);
         }
 
@@ -214,14 +215,14 @@ namespace QUABEVIK
                         {
                             AddColumnsToGrid(addingToGrid, new GridLength(5), new GridLength(80), new GridLength(DefaultColumnLength));
                         }
-                        if (parentPanel.Children.Count > 1)
+                        if (parentPanel.Children.Count > 1 && parentPanel.Children[parentPanel.Children.Count - 2] is Grid)
                         {
                             Grid previousGrid = parentPanel.Children[parentPanel.Children.Count - 2] as Grid;
                             // Copies widths from the previous sibling grid over the range just
                             // added, so the skipped slots match the row above. Example: with
                             // skipCols 1 on a fresh row there are 2+3=5 columns; j runs from
-                            // max(0, 5-3-3)=0 up to min(2, prev-1). The previous child is assumed
-                            // to be a Grid; a GroupBox there would make previousGrid null.
+                            // max(0, 5-3-3)=0 up to min(2, prev-1). A GroupBox as the previous
+                            // child leaves the widths as they are.
                             for (
                                 int j = Math.Max(0, addingToGrid.ColumnDefinitions.Count - (skipCols * 3) - 3);
                                 j < Math.Min(addingToGrid.ColumnDefinitions.Count - 3, previousGrid.ColumnDefinitions.Count - 1); j++)

@@ -49,11 +49,11 @@ namespace QUABEVIK
             {
 
 
-                // The list needs at least three comma-separated entries: entry 0 labels "released"
-                // and entry 2 labels "inactive". Fewer entries throw IndexOutOfRangeException.
+                // Entry 0 labels "released" and the last entry labels "inactive", as in the
+                // default list "ZW,--".
                 string[] displayVal = nameRows[0]["displayVal"].ToString().Split(',');
                 txtReleased.Text = displayVal[0] + txtReleased.Text;
-                txtInactive.Text = displayVal[2] + txtInactive.Text;
+                txtInactive.Text = displayVal[displayVal.Length - 1] + txtInactive.Text;
             }
             else
             {

@@ -192,9 +192,9 @@ namespace QUABEVIK
                             badBlock.Text = "Kolumny, które nie zostaną zaimportowane:\n" + row["badColumns"].ToString();
                             badBlock.SetValue(Grid.RowProperty, 1);
                             grid.Children.Add(badBlock);
-                            expander.Content = grid;
-                            CheckBoxes.Children.Add(expander);
                         }
+                        expander.Content = grid;
+                        CheckBoxes.Children.Add(expander);
                     }
                 }
             }

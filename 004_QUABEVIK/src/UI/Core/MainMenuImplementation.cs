@@ -335,7 +335,7 @@ namespace UI.Core
                     }
 
                     // Reload data editor program for the newly selected device
-                    CurrentClient.ReDeserializeXml();
+                    _components[window.iPOSClient].ReDeserializeXml();
 
                     //New device - refresh options
                     SetOptions(window);
@@ -568,6 +568,11 @@ namespace UI.Core
                 // Progress is advanced only for files that loaded without an exception, so the
                 // counter can stay below the total.
                 workerParams.StatusUpdater.IncreaseProgress();
+            }
+            catch (Exception ex)
+            {
+                // A file that cannot be loaded or scanned is skipped.
+                Log.Error(ex);
             }
             finally
             {
