@@ -178,11 +178,11 @@ namespace Modules.Bingo
         /// </summary>
         protected override CommResult SendAll(DataTable table, string where)
         {
-            if (@where == "header")
+            if (where == "header")
             {
-                return Send(ordersSend[where].ToString(), headerPackSend(table));
+                return Send(ordersSend[where], headerPackSend(table));
             }
-            return SendAll(ordersSend[@where].ToString(), table);
+            return SendAll(ordersSend[where], table);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Modules.Bingo
         /// </summary>
         protected override DataTable GetAll(DataTable table, string what)
         {
-            List<IList<object>> data = Get(ordersReadAll[what].ToString(), null);
+            List<IList<object>> data = Get(ordersReadAll[what], null);
             if (what == "header")
             {
                 return headerPackRead(data);

@@ -41,8 +41,8 @@ namespace Modules.Thermal
         #region Thermal base
         public DF101()
         {
-            DF101Link tc = DF101Link.Create();
-            strName = tc.Name;
+            DF101Link link = DF101Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
 
@@ -107,7 +107,7 @@ namespace Modules.Thermal
         {
             IList<object> tmp = new List<object>(dataTable.Rows[0].ItemArray);
             tmp.Add(date);
-            return Send(ordersSend[PTUTABLE].ToString(), new List<IList<object>> { tmp });
+            return Send(ordersSend[PTUTABLE], new List<IList<object>> { tmp });
         }
         #endregion
 
@@ -118,7 +118,7 @@ namespace Modules.Thermal
             // ("1234567890", true) is sent as "NIP 1234567890".
             string str = (Convert.ToBoolean(table.Rows[0][1]) ? "NIP " : String.Empty) + table.Rows[0][0].ToString();
             List<object> packet = new List<object> { str };
-            return Send(ordersSend[FISCALTABLE].ToString(), new List<IList<object>> { packet });
+            return Send(ordersSend[FISCALTABLE], new List<IList<object>> { packet });
         }
         #endregion
 
@@ -126,11 +126,11 @@ namespace Modules.Thermal
         /// Unlike the base class, which reads fixed positions 7 to 13, every list in the reply
         /// becomes a row.
         /// </summary>
-        protected override DataTable ptuPackRead(DataTable table, List<IList<object>> header)
+        protected override DataTable ptuPackRead(DataTable table, List<IList<object>> data)
         {
             DataTable tmp = table.Copy();
             tmp.Rows.Clear();
-            ListToDataTable(header, tmp);
+            ListToDataTable(data, tmp);
             return tmp;
         }
 
@@ -142,7 +142,7 @@ namespace Modules.Thermal
         {
             List<IList<object>> dataS = new List<IList<object>>();
             dataS.Add(new List<object>(table.Rows[0].ItemArray));
-            List<IList<object>> data = Get(ordersReadAll[what].ToString(), dataS);			
+            List<IList<object>> data = Get(ordersReadAll[what], dataS);			
             DataTable tmp = table.Copy();
             tmp.Rows[0].CopyToRow(2, data[0], 0, 2);
             return tmp;
@@ -164,7 +164,7 @@ namespace Modules.Thermal
         /// </summary>
         protected virtual DataTable GetHeaderWithoutWidth(DataTable intab)
         {
-            List<IList<object>> packet = Get(ordersReadAll[intab.TableName].ToString());
+            List<IList<object>> packet = Get(ordersReadAll[intab.TableName]);
             DataTable tmp = dataSet.Tables[intab.TableName].Copy();
             IList<object> dataCol = packet.First();
             for (int i = 0; i < tmp.Rows.Count; i++)
@@ -260,20 +260,20 @@ namespace Modules.Thermal
                 dataCol.Add(str);
             }
 
-            return Send(ordersSend[table.TableName].ToString(), new List<IList<object>> { dataCol }); 
+            return Send(ordersSend[table.TableName], new List<IList<object>> { dataCol }); 
         }
         #endregion
 
         #region Status and StatusEx
         protected virtual DataTable statusPackRead(DataTable table, string what)
         {
-            List<IList<object>> data = Get(ordersReadAll[what].ToString());
+            List<IList<object>> data = Get(ordersReadAll[what]);
             return DataSetHelper.MergeListsIntoRow(table, data);
         }
 
         protected virtual DataTable statusExPackRead(DataTable table, string what)
         {
-            List<IList<object>> data = Get(ordersReadAll[what].ToString());
+            List<IList<object>> data = Get(ordersReadAll[what]);
             // The first value of the fourth reply list is dropped before merging. The reply must
             // have at least four lists.
             data[3].RemoveAt(0);

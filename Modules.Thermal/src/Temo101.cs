@@ -21,8 +21,8 @@ namespace Modules.Thermal
 
         public Temo101()
         {
-            Temo101Link tc = Temo101Link.Create();
-            strName = tc.Name;
+            Temo101Link link = Temo101Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
 
@@ -85,7 +85,7 @@ namespace Modules.Thermal
                 }
                 if (stretch)
                 {
-                    str = '\u000E' + str;
+                    str = SO + str;
                 }
                 data.Add(str);
             }
@@ -111,7 +111,7 @@ namespace Modules.Thermal
                 if (i < dataCol.Count)
                 {
                     str = (String)dataCol[i];
-                    stretch = str.Length > 0 && str[0] == '\u000E';
+                    stretch = str.Length > 0 && str[0] == SO;
                     if (stretch)
                     {
                         str = str.Remove(0, 1);

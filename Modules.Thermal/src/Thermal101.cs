@@ -17,8 +17,8 @@ namespace Modules.Thermal
 
         public Thermal101()
         {
-            Thermal101Link tc = Thermal101Link.Create();
-            strName = tc.Name;
+            Thermal101Link link = Thermal101Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
 

@@ -14,8 +14,8 @@ namespace Modules.Thermal
 
         public Thermal401()
         {
-            Thermal401Link tc = Thermal401Link.Create();
-            strName = tc.Name;
+            Thermal401Link link = Thermal401Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
 
@@ -45,7 +45,7 @@ namespace Modules.Thermal
         /// </summary>
         protected override CommResult SendAll(DataTable table, string where)
         {
-            if (where == "LBDSP") return SendLbDsp(ordersSend[where].ToString(), table);
+            if (where == "LBDSP") return SendLbDsp(ordersSend[where], table);
 
             return base.SendAll(table, where);
         }

@@ -22,8 +22,8 @@ namespace Modules.Thermal
 
         public Thermal5V203()
         {
-            Thermal5V203Link tc = Thermal5V203Link.Create();
-            strName = tc.Name;
+            Thermal5V203Link link = Thermal5V203Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
 
@@ -60,13 +60,13 @@ namespace Modules.Thermal
         /// </summary>
         protected override CommResult SendAll(DataTable table, string where)
         {
-            if (where == "header") return Send(ordersSend[where].ToString(), headerPackSend(table));
-            if (where == "DayRep") return DayRepExecute(ordersSend[where].ToString(), table);
-            if (where == "SaleCheck") return SendSaleCheck(ordersSend[where].ToString(), table);
-            if (where == "FVCheck") return SendFVCheck(ordersSend[where].ToString(), table);
+            if (where == "header") return Send(ordersSend[where], headerPackSend(table));
+            if (where == "DayRep") return DayRepExecute(ordersSend[where], table);
+            if (where == "SaleCheck") return SendSaleCheck(ordersSend[where], table);
+            if (where == "FVCheck") return SendFVCheck(ordersSend[where], table);
             if (where == FISCALTABLE) return SendFiscal(table);
 
-            return SendAll(ordersSend[where].ToString(), table);
+            return SendAll(ordersSend[where], table);
         }
         #region Fiscal Check
 
@@ -128,7 +128,7 @@ namespace Modules.Thermal
         {
             string str = (Convert.ToBoolean(table.Rows[0][1]) ? "NIP " : String.Empty) + table.Rows[0][0].ToString();
             List<object> packet = new List<object> { str };
-            return Send(ordersSend[FISCALTABLE].ToString(), new List<IList<object>> { packet });
+            return Send(ordersSend[FISCALTABLE], new List<IList<object>> { packet });
         }
 
         protected override DataTable GetAll(DataTable table, string what)
@@ -141,7 +141,7 @@ namespace Modules.Thermal
 
             // statusEx drops the fifth value of the second list before merging. Status, PTU and
             // header go through virtual decoders so derived drivers can change the layout.
-            List<IList<object>> data = base.Get(ordersReadAll[what].ToString());
+            List<IList<object>> data = base.Get(ordersReadAll[what]);
             if (what == "statusEx")
             {
                 data[1].RemoveAt(4);
@@ -167,7 +167,7 @@ namespace Modules.Thermal
         {
             List< IList< object>> dataS = new List< IList<object> >();
             dataS.Add(new List<object>(table.Rows[0].ItemArray));
-            List< IList< object>> data = Get(ordersReadAll[what].ToString(), dataS);
+            List< IList< object>> data = Get(ordersReadAll[what], dataS);
             DataTable tmp = table.Copy();
 
             tmp.Rows[0][2] = data[0][0];
@@ -219,10 +219,10 @@ namespace Modules.Thermal
         /// Reply fields 7 to 13 of the first list fill columns 0 to 6 of row 0. The reply needs at
         /// least 14 values.
         /// </summary>
-        protected virtual DataTable ptuPackRead(DataTable table, List<IList<object>> header)
+        protected virtual DataTable ptuPackRead(DataTable table, List<IList<object>> data)
         {
             DataTable tmp = table.Copy();
-            IList<object> dataCol = header.First();
+            IList<object> dataCol = data.First();
             for (int i = 7; i < 14; i++)
             {
                 tmp.Rows[0][i - 7] = dataCol[i];
@@ -235,15 +235,15 @@ namespace Modules.Thermal
         /// first value sets columns 3 to 6 from bits 8, 4, 2, 1. For example 5 gives column 0 true,
         /// column 1 false, column 2 true.
         /// </summary>
-        protected virtual DataTable statusPackRead(DataTable table, List<IList<object>> header)
+        protected virtual DataTable statusPackRead(DataTable table, List<IList<object>> data)
         {
             DataTable tmp = table.Copy();
             DataRow row = tmp.Rows[0];
-            int val = Convert.ToInt32(header[0][0]);
+            int val = Convert.ToInt32(data[0][0]);
             row[0] = (val & 4) == 4;
             row[1] = (val & 2) == 2;
             row[2] = (val & 1) == 1;
-            val = Convert.ToInt32(header[1][0]);
+            val = Convert.ToInt32(data[1][0]);
             row[3] = (val & 8) == 8;
             row[4] = (val & 4) == 4;
             row[5] = (val & 2) == 2;
@@ -269,7 +269,7 @@ namespace Modules.Thermal
                 if (i < dataCol.Count)
                 {
                     str = (String)dataCol[i];
-                    bold = str.Length > 0 && str[0] == '\u000E';
+                    bold = str.Length > 0 && str[0] == SO;
                     if (bold)
                     {
                         str = str.Remove(0, 1);

@@ -10,8 +10,8 @@ namespace Modules.Thermal
     {
         public ThermalAEJ401Th()
         {
-            ThermalAEJ401ThLink tc = ThermalAEJ401ThLink.Create();
-            strName = tc.Name;
+            ThermalAEJ401ThLink link = ThermalAEJ401ThLink.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
         public override Link POSLink

@@ -15,8 +15,8 @@ namespace Modules.Thermal
     {
         public ThermalFV302()
         {
-            ThermalFV302Link tc = ThermalFV302Link.Create();
-            strName = tc.Name;
+            ThermalFV302Link link = ThermalFV302Link.Create();
+            strName = link.Name;
             dataSet = new DataSet();
         }
         public override Link POSLink
@@ -60,7 +60,7 @@ namespace Modules.Thermal
         {
             List<IList<object>> dataS = new List<IList<object>>();
             dataS.Add(new List<object>(table.Rows[0].ItemArray));
-            List<IList<object>> data = Get(ordersReadAll[what].ToString(), dataS);
+            List<IList<object>> data = Get(ordersReadAll[what], dataS);
             DataTable tmp = table.Copy();
 
             tmp.Rows[0][0] = data[0][0];

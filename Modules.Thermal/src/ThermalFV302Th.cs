@@ -49,7 +49,7 @@ namespace Modules.Thermal
         protected virtual DataTable CurrencyRead(DataTable table, string what)
         {
             List<IList<object>> listExecResult =
-                Get(ordersReadAll[what].ToString(),
+                Get(ordersReadAll[what],
                     new List<IList<object>>() { new List<object>(table.Rows[0].ItemArray) },
                     null
                     );

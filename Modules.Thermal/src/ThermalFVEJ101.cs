@@ -62,7 +62,7 @@ namespace Modules.Thermal
             switch (what)
             {
                 case "statusEJ":
-                    return DataSetHelper.MergeListsIntoRow(table, Get(ordersReadAll[what].ToString()));
+                    return DataSetHelper.MergeListsIntoRow(table, Get(ordersReadAll[what]));
             }
             return base.GetAll(table, what);
         }
@@ -72,7 +72,7 @@ namespace Modules.Thermal
             switch (where)
             {
                 case "dsp":
-                    return SendDsp(ordersSend[where].ToString(), table);
+                    return SendDsp(ordersSend[where], table);
             }
             return base.SendAll(table, where);
         }

@@ -46,7 +46,7 @@ namespace Modules.Thermal
             switch (what)
             {
                 case "statusEJ":
-                    return DataSetHelper.MergeListsIntoRow(table, Get(ordersReadAll[what].ToString()));
+                    return DataSetHelper.MergeListsIntoRow(table, Get(ordersReadAll[what]));
                 case "AutoVat":
                     return AutoVatRead(table, what);
 
@@ -60,7 +60,7 @@ namespace Modules.Thermal
             List<IList<object>> paramList = new List<IList<object>>();
             paramList.Add(new List<object>(table.Rows[0].ItemArray));
 
-            List<IList<object>> execResult = Get(ordersReadAll[what].ToString(), paramList);
+            List<IList<object>> execResult = Get(ordersReadAll[what], paramList);
 
             IList<object> listResult = execResult[0];
             DataTable result = table.Copy();

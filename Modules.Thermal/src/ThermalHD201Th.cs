@@ -159,18 +159,18 @@ namespace Modules.Thermal
 
 		protected virtual DataTable GetProgFiscId(DataTable table)
 		{
-			var intab = Get(ordersReadAll["progfiscid"].ToString());
-			return DataSetHelper.MergeListsIntoRow(table, intab);
+			var data = Get(ordersReadAll["progfiscid"]);
+			return DataSetHelper.MergeListsIntoRow(table, data);
 		}
 
 		protected override DataTable statusExPackRead(DataTable table, string what)
 		{
-			var intab = Get(ordersReadAll[what].ToString());
-			var line = intab[3];
+			var data = Get(ordersReadAll[what]);
+			var line = data[3];
 			line.RemoveAt(0);
 			while (line.Count > 19)
 				line.RemoveAt(line.Count - 1);
-			return DataSetHelper.MergeListsIntoRow(table, intab);
+			return DataSetHelper.MergeListsIntoRow(table, data);
 		}
     }
 
@@ -211,8 +211,8 @@ namespace Modules.Thermal
 
 		protected virtual DataTable GetProgFiscId(DataTable table)
 		{
-			var intab = Get(ordersReadAll["progfiscid"].ToString());
-			return DataSetHelper.MergeListsIntoRow(table, intab);
+			var data = Get(ordersReadAll["progfiscid"]);
+			return DataSetHelper.MergeListsIntoRow(table, data);
 		}
     }
 
@@ -343,7 +343,7 @@ namespace Modules.Thermal
 
                 // A leading 0x0E marks a vertically stretched line, and headerPackRead strips it.
                 if (verticalStretch)
-                    header = "\x0E" + header;
+                    header = SO + header;
 
                 outputLine.Add(header);
             }
@@ -354,11 +354,11 @@ namespace Modules.Thermal
         protected override DataTable headerPackRead(DataTable table, List<IList<object>> header)
         {
             // Works on a copy, so the caller's table is left unchanged.
-            var intable = table.Copy();
+            var result = table.Copy();
             // Only the first response line is read. An empty response throws, and every item must
             // be a string.
             var headerLine = header.First();
-            for (int i = 0; i < intable.Rows.Count; i++)
+            for (int i = 0; i < result.Rows.Count; i++)
             {
                 bool verticalStretch = false, center = false;
                 string value = String.Empty;
@@ -370,7 +370,7 @@ namespace Modules.Thermal
                     value = (string)headerLine[i];
                     // The marker is stripped before the centering test, which reverses the order
                     // used in headerPackSend.
-                    verticalStretch = (value.Length > 0 && value[0] == (char)0x0E);
+                    verticalStretch = (value.Length > 0 && value[0] == SO);
                     if (verticalStretch)
                         value = value.Remove(0, 1);
                     center = DataSetHelper.IsCentered(value, length);
@@ -378,11 +378,11 @@ namespace Modules.Thermal
                         value = DataSetHelper.RemoveCenter(value);
                 }
 
-                intable.Rows[i]["header_center"] = center;
-                intable.Rows[i]["header_content"] = value;
-                intable.Rows[i]["header_verticalStretch"] = verticalStretch;
+                result.Rows[i]["header_center"] = center;
+                result.Rows[i]["header_content"] = value;
+                result.Rows[i]["header_verticalStretch"] = verticalStretch;
             }
-            return intable;
+            return result;
         }
     }
 
@@ -523,21 +523,21 @@ namespace Modules.Thermal
 
 		protected virtual DataTable AutoVatRead(DataTable table, string what)
 		{
-			var statIn = new List<IList<object>>();
+			var paramList = new List<IList<object>>();
 			// The first row of the table is sent as the request parameters.
-			statIn.Add(new List<object>(table.Rows[0].ItemArray));
-			var stat = Get(ordersReadAll[what].ToString(), statIn);
-			var stat1 = stat[0];
+			paramList.Add(new List<object>(table.Rows[0].ItemArray));
+			var execResult = Get(ordersReadAll[what], paramList);
+			var listResult = execResult[0];
 			var tab = table.Copy();
 			var r = tab.Rows[0];
 			// More than 9 items in the first response line sets column 0 to true and copies the
 			// values from position 1 into the row from column 1. With 9 or fewer, column 0 is
 			// false and the other columns keep the input values. For example, 10 items give true
 			// and 9 give false.
-			if (stat1.Count > 9)
+			if (listResult.Count > 9)
 			{
 				r[0] = true;
-				DataSetHelper.CopyToRow(r, 1, stat1, 1, 9);
+				DataSetHelper.CopyToRow(r, 1, listResult, 1, 9);
 				return tab;
 			}
 			else

@@ -25,10 +25,10 @@ namespace Modules.Thermal
             // returned.
             int width = ReadPaperWidth();
             DataTable result = base.GetHeader(intab);
-            string wn = DataSetHelper.GetColumnName(intab.TableName, "width");
+            string widthColumn = DataSetHelper.GetColumnName(intab.TableName, "width");
             foreach (DataRow r in result.Rows)
             {
-                r[wn] = width;
+                r[widthColumn] = width;
             }
             return result;
         }
@@ -40,18 +40,18 @@ namespace Modules.Thermal
 
         protected virtual CommResult SendHeaderWithWidth(DataTable table)
         {
-            int readedWidth = ReadPaperWidth();
-            string wn = DataSetHelper.GetColumnName(table.TableName, "width");
+            int printerWidth = ReadPaperWidth();
+            string widthColumn = DataSetHelper.GetColumnName(table.TableName, "width");
             // The cast needs the column to hold a boxed int. Other numeric types throw
             // InvalidCastException.
-            int set = (int)table.Rows[0][wn];
+            int selectedWidth = (int)table.Rows[0][widthColumn];
             // On a mismatch nothing is sent, and the user must change the setting first.
-            if (set != readedWidth)
+            if (selectedWidth != printerWidth)
             {
                 return CommResult.GetError(
                     string.Format(
                     "Wybrana szerokość papieru ({0} znaków) różni się od ustawień drukarki ({1} znaków).\r\nZmień ustawienia i ponów transmisję."
-                    , set, readedWidth)
+                    , selectedWidth, printerWidth)
                     );
             }
 
