@@ -157,19 +157,19 @@ namespace QUABEVIK
 			Implementation.ClearAllItems();
 		}
 
-		private void MenuItem_Click_1(object sender, RoutedEventArgs e)
+		private void CheckUpdatesMenuItem_Click(object sender, RoutedEventArgs e)
 		{
             Update update = new Update(QUABEVIKSettings.Default.UpdateServer);
             update.ShowDialog();
         }
 
-        private void MenuItem_Click_2(object sender, RoutedEventArgs e)
+        private void FindErrorMenuItem_Click(object sender, RoutedEventArgs e)
         {
             FindErrorWindow find = new FindErrorWindow(this, CurrentClient);
             find.ShowDialog();
         }
 
-        private void MenuItem_Click_3(object sender, RoutedEventArgs e)
+        private void CableSchemasMenuItem_Click(object sender, RoutedEventArgs e)
         {
             List<CableSchemaDescription> cables = CurrentClient.CableSchemas;
 
@@ -183,7 +183,7 @@ namespace QUABEVIK
             cableSchemas.ShowDialog();
         }
 
-        private void MenuItem_Click_4(object sender, RoutedEventArgs e)
+        private void AboutMenuItem_Click(object sender, RoutedEventArgs e)
         {
             new FormAbout(this).ShowDialog();
         }

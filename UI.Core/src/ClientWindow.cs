@@ -1,11 +1,8 @@
 using System;
-using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Data;
-using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 using Communication.Core;
 using Modules.Core;
 
@@ -141,12 +138,12 @@ namespace QUABEVIK
                 if (btn != null)
                     btn.IsEnabled = false;
 
-                DataTable dateTable = client.GetAll(client.dataSet, tableName).Tables[tableName];
+                DataTable readTable = client.GetAll(client.dataSet, tableName).Tables[tableName];
                 // Values are copied into the existing local rows rather than replacing the rows.
                 // Row i of the read result must exist for every local row.
                 for (int i = 0; i < client.dataSet.Tables[tableName].Rows.Count; ++i)
                 {
-                    client.dataSet.Tables[tableName].Rows[i].ItemArray = dateTable.Rows[i].ItemArray;
+                    client.dataSet.Tables[tableName].Rows[i].ItemArray = readTable.Rows[i].ItemArray;
                 }
 
                 GUIHelper.ShowSuccessInfo(this, client.dataSet, tableName, "onRead");

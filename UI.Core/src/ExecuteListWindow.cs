@@ -8,12 +8,12 @@ namespace QUABEVIK
     /// </summary>
     public class ExecuteListWindow : CloseBtnWindow
     {
-        public ExecuteListWindow(POSClient obj, string tableName, Window owner)
-            : base(obj, tableName, owner)
+        public ExecuteListWindow(POSClient client, string tableName, Window owner)
+            : base(client, tableName, owner)
         {
             // The registration list is shown by ExecuteListControl, hosted inside the
             // CloseBtnWindow base.
-            ExecuteListControl inner = new ExecuteListControl(obj, tableName);
+            ExecuteListControl inner = new ExecuteListControl(client, tableName);
 
             this.InnerContent = inner;
         }

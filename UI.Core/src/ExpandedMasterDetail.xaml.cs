@@ -265,14 +265,14 @@ namespace QUABEVIK
         public List<DataRowView> GetSelectedRows()
         {
             List<DataRowView> result = new List<DataRowView>(this.masterGrid.SelectedItems.Count);
-            foreach (object oj in this.masterGrid.SelectedItems)
+            foreach (object item in this.masterGrid.SelectedItems)
             {
                 // The new-item placeholder can be selected but is not a row, so it is skipped.
-                if (CollectionView.NewItemPlaceholder.Equals(oj))
+                if (CollectionView.NewItemPlaceholder.Equals(item))
                 {
                     continue;
                 }
-                result.Add(oj as DataRowView);
+                result.Add(item as DataRowView);
             }
             return result;
         }
@@ -324,10 +324,10 @@ namespace QUABEVIK
                 }
                 // SortMemberPath holds the column's data field name, so it is used as the key into
                 // Columns.
-                String tableName = this.masterGrid.CurrentCell.Column.SortMemberPath;//do not use Header - it's just the label
+                String columnName = this.masterGrid.CurrentCell.Column.SortMemberPath;//do not use Header - it's just the label
                 // Copying into a unique column would produce duplicates, so it is refused. Any
                 // lookup failure, such as no current cell, turns into CanExecute = false.
-                e.CanExecute = !selected.Row.Table.Columns[tableName].Unique;
+                e.CanExecute = !selected.Row.Table.Columns[columnName].Unique;
             }
             catch
             {
@@ -343,15 +343,15 @@ namespace QUABEVIK
                 DataRowView selected = this.masterGrid.CurrentItem as DataRowView;
                 if (selected == null)
                     return;
-                String tableName = column.SortMemberPath;
-                Object currentValue = selected[tableName];
+                String columnName = column.SortMemberPath;
+                Object currentValue = selected[columnName];
                 // Every selected row except the current one takes its value. A failing write stops
                 // the loop and shows the error, and rows already changed stay changed.
                 foreach (DataRowView r in GetSelectedRows())
                 {
                     if (r != selected)
                     {
-                        r.Row[tableName] = currentValue;
+                        r.Row[columnName] = currentValue;
                     }
                 }
             }

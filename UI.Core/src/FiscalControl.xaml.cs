@@ -15,20 +15,20 @@ namespace QUABEVIK
         readonly Modules.Core.POSClient _client;
         readonly string _tabName;
 
-        public FiscalControl(Modules.Core.POSClient obj, string tableName)
+        public FiscalControl(Modules.Core.POSClient client, string tableName)
         {
             InitializeComponent();
-            _client = obj;
+            _client = client;
             _tabName = tableName;
-            NIPCB.Checked += NIPRB_CheckedChanged;
-            NIPCB.Unchecked += NIPRB_CheckedChanged;
+            NIPCB.Checked += NIPCB_CheckedChanged;
+            NIPCB.Unchecked += NIPCB_CheckedChanged;
         }
 
         /// <summary>
         /// IsChecked is a nullable bool; the label shows only when it is true, and both null and
         /// false hide it.
         /// </summary>
-        private void NIPRB_CheckedChanged(object sender, RoutedEventArgs e)//on check/uncheck
+        private void NIPCB_CheckedChanged(object sender, RoutedEventArgs e)//on check/uncheck
         {
             NIPLabel.Visibility = NIPCB.IsChecked != null && NIPCB.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
         }

@@ -8,11 +8,11 @@ namespace QUABEVIK
     /// </summary>
     public class FiscalWindow : ExecuteBtnWindow
     {
-        public FiscalWindow(POSClient obj, string tableName, Window owner)
-            : base(obj, tableName, owner)
+        public FiscalWindow(POSClient client, string tableName, Window owner)
+            : base(client, tableName, owner)
         {
             // Sale handling is done by FiscalControl, hosted inside the ExecuteBtnWindow base.
-            FiscalControl inner = new FiscalControl(obj, tableName);
+            FiscalControl inner = new FiscalControl(client, tableName);
 
             this.InnerContent = inner;
         }

@@ -30,9 +30,6 @@ namespace QUABEVIK
         {
             InitializeComponent();
 
-            // sideGrid is created twice; the second instance, created before anything uses it, is
-            // the one that is kept.
-            sideGrid = new Grid();
             this.client = client;
             this.tabName = tableName;
             this.sideGrid = new Grid();
@@ -86,7 +83,6 @@ namespace QUABEVIK
             }
 
 
-            int counter = 0;
             int sideCounter = 0;
 
             Hashtable sideGroups = new Hashtable(10);
@@ -104,8 +100,6 @@ namespace QUABEVIK
                 string toolTip = DataSetHelper.GetColumnInfo(client.dataSet, dataTable.TableName, name, "tooltip", null) as String;
                 Binding binding = GUIHelper.CreateBinding(client, dataTable.TableName, column.ColumnName, column.ColumnName);
 
-                counter++;
-
                 // onSide columns are built into the side panel instead of the grid. Ungrouped ones
                 // get a 25-pixel row with a label and an editor; grouped ones are collected by
                 // sideGroup name.
@@ -113,9 +107,9 @@ namespace QUABEVIK
                 {
                     if (infos[0]["sideGroup"].ToString() == "")
                     {
-                        RowDefinition sideColumn = new RowDefinition();
-                        sideColumn.Height = new GridLength(25);
-                        sideGrid.RowDefinitions.Add(sideColumn);
+                        RowDefinition sideRow = new RowDefinition();
+                        sideRow.Height = new GridLength(25);
+                        sideGrid.RowDefinitions.Add(sideRow);
                         TextBlock tempTextBlock = GUIHelper.CreateTextBlock(columnDisplayName, sideCounter, 0, new Thickness(0,0,5,0), sideGrid);
                         tempTextBlock.HorizontalAlignment = HorizontalAlignment.Right;
                         tempTextBlock.VerticalAlignment = VerticalAlignment.Center;
@@ -171,10 +165,10 @@ namespace QUABEVIK
             sideGroups.Keys.CopyTo(keys, 0);
             foreach (string key in keys)
             {
-                RowDefinition sideColumn = new RowDefinition();
+                RowDefinition sideRow = new RowDefinition();
                 // Leaves the row at 1 pixel. Resetting it inside the loop keeps the same value.
-                sideColumn.Height = new GridLength();
-                sideGrid.RowDefinitions.Add(sideColumn);
+                sideRow.Height = new GridLength();
+                sideGrid.RowDefinitions.Add(sideRow);
 
                 GroupBox tempGroup = new GroupBox();
                 tempGroup.Header = key;
@@ -192,18 +186,18 @@ namespace QUABEVIK
                 tempGridForGroup.SetBinding(FrameworkElement.DataContextProperty, b);
 
                 int index = 0;
-                int yDefScore = 0;
+                int rowIndex = 0;
                 foreach (object textBoxObj in (ArrayList)sideGroups[key])
                 {
                     if ((index != 0) && (index % COLUMNS_IN_GROUP == 0))
                     {
                         tempGridForGroup.RowDefinitions.Add(new RowDefinition());
-                        yDefScore++;
-                        sideColumn.Height = new GridLength();
+                        rowIndex++;
+                        sideRow.Height = new GridLength();
                     }
                     TextBox textBox = (TextBox)textBoxObj;
                     textBox.SetValue(Grid.ColumnProperty, index % COLUMNS_IN_GROUP);
-                    textBox.SetValue(Grid.RowProperty, yDefScore);
+                    textBox.SetValue(Grid.RowProperty, rowIndex);
                     textBox.SetValue(HeightProperty, 23.0);
                     tempGridForGroup.Children.Add(textBox);
                     index++;
@@ -260,13 +254,13 @@ namespace QUABEVIK
         public List<DataRowView> GetSelectedRows()
         {
             List<DataRowView> result = new List<DataRowView>(this.masterGrid.SelectedItems.Count);
-            foreach (object oj in this.masterGrid.SelectedItems)
+            foreach (object item in this.masterGrid.SelectedItems)
             {
-                if (CollectionView.NewItemPlaceholder.Equals(oj))
+                if (CollectionView.NewItemPlaceholder.Equals(item))
                 {
                     continue;
                 }
-                result.Add(oj as DataRowView);
+                result.Add(item as DataRowView);
             }
             return result;
         }
@@ -313,13 +307,13 @@ namespace QUABEVIK
             DataRowView selected = this.masterGrid.CurrentItem as DataRowView;
             if (selected == null)
                 return;
-            String tableName = column.SortMemberPath;
-            Object currentValue = selected[tableName];
+            String columnName = column.SortMemberPath;
+            Object currentValue = selected[columnName];
             foreach (DataRowView r in GetSelectedRows())
             {
                 if (r != selected)
                 {
-                    r.Row[tableName] = currentValue;
+                    r.Row[columnName] = currentValue;
                 }
             }
         }

@@ -20,24 +20,24 @@ namespace QUABEVIK
                 // comma stays part of the name.
                 string[] columnNames = uniqueColumn.Split(',');
                 IUniqueChecker[] uniqueCheckers = new IUniqueChecker[columnNames.Length];
-                DataTable[] tableInfo = new DataTable[columnNames.Length];
+                DataTable[] checkTables = new DataTable[columnNames.Length];
                 string[] fieldNames = new string[columnNames.Length];
                 string[][] masterDetails = new string[columnNames.Length][];
 
                 for (int i = 0; i < columnNames.Length; i++)
                 {
-                    tableInfo[i] = client.dataSet.Tables[tableName];
+                    checkTables[i] = client.dataSet.Tables[tableName];
                     fieldNames[i] = DataSetHelper.GetColumnName(tableName, columnNames[i]);
                     // Takes the table's first column as the row id and pairs it with the checked
                     // field.
-                    masterDetails[i] = new string[] { tableInfo[i].Columns[0].ColumnName, fieldNames[i] };
+                    masterDetails[i] = new string[] { checkTables[i].Columns[0].ColumnName, fieldNames[i] };
 
                     // The KodKreskowy barcode column gets BingoEANUniqueChecker, and every other
                     // column gets NameUniqueChecker.
-                    uniqueCheckers[i] = columnNames[i] == "KodKreskowy" ? (IUniqueChecker)new BingoEANUniqueChecker(tableInfo[i], fieldNames[i]) : new NameUniqueChecker(tableInfo[i], fieldNames[i]);
+                    uniqueCheckers[i] = columnNames[i] == "KodKreskowy" ? (IUniqueChecker)new BingoEANUniqueChecker(checkTables[i], fieldNames[i]) : new NameUniqueChecker(checkTables[i], fieldNames[i]);
                 }
 
-                this.InnerContent = new MultiUniqueControl(client, inner, tableInfo, fieldNames, uniqueCheckers, masterDetails);
+                this.InnerContent = new MultiUniqueControl(client, inner, checkTables, fieldNames, uniqueCheckers, masterDetails);
             }
             else
                 this.InnerContent = inner;

@@ -88,13 +88,13 @@ namespace QUABEVIK
 			}
 		}
 
-		public HDHeaderControl(POSClient obj, string tableName)
+		public HDHeaderControl(POSClient client, string tableName)
 		{
 			InitializeComponent();
 			// Only the combo box uses this control as its data context, so its bindings resolve to
 			// PossibleLengths and HeaderLength.
 			this.WidthComboBox.DataContext = this;
-			this.client = obj;
+			this.client = client;
 			this.tableName = tableName;
 			this.headerCol = DataSetHelper.GetColumnName(tableName, HEADERCOLNAME);
 			this.boldCol = DataSetHelper.GetColumnName(tableName, HEADERBOLDNAME);
@@ -110,7 +110,7 @@ namespace QUABEVIK
 			dataTable.RowChanged += HeaderControl_RowChanged;
 			if (dataTable.Columns.Contains(boldCol))
 			{
-				dataTable.ColumnChanged += this.HeaderControl_ColumnChanging;
+				dataTable.ColumnChanged += this.HeaderControl_ColumnChanged;
 				foreach (DataRow dataRow in dataTable.Rows)
 				{
 					// Re-assigning the bold value of each row cuts existing bold lines to half
@@ -134,7 +134,7 @@ namespace QUABEVIK
 		/// Runs after a column value has changed. Writing the cut text fires this handler again for
 		/// the content column, which matches neither branch.
 		/// </summary>
-		private void HeaderControl_ColumnChanging(object sender, DataColumnChangeEventArgs e)
+		private void HeaderControl_ColumnChanged(object sender, DataColumnChangeEventArgs e)
 		{
 			if (e.Column.ColumnName == this.boldCol && (bool)e.Row[e.Column])
 			{
@@ -203,7 +203,7 @@ namespace QUABEVIK
 			resultFactory.SetValue(MarginProperty, new Thickness(8, 4, 8, 4));
 			resultFactory.SetValue(Grid.ColumnProperty, columnNo);
 			resultFactory.SetValue(TextBox.WidthProperty, HEADERWIDTH);
-			Binding lengthBinding;
+			Binding textBinding;
 			if (this.client.dataSet.Tables[this.tableName].Columns.Contains(this.boldCol))
 			{
 				var boldBinding = new Binding(GetBindingPath(this.boldCol));
@@ -215,15 +215,15 @@ namespace QUABEVIK
 			}
 			else
 			{
-				var lBinding = new Binding(GetBindingPath(this.lengthCol));
-				lBinding.Mode = BindingMode.OneWay;
+				var lengthBinding = new Binding(GetBindingPath(this.lengthCol));
+				lengthBinding.Mode = BindingMode.OneWay;
 				// Without a bold column, MaxLength binds straight to the stored width.
-				resultFactory.SetBinding(TextBox.MaxLengthProperty, lBinding);
+				resultFactory.SetBinding(TextBox.MaxLengthProperty, lengthBinding);
 			}
-			lengthBinding = GUIHelper.CreateBinding(this.client, headerCol, GetBindingPath(headerCol));
+			textBinding = GUIHelper.CreateBinding(this.client, headerCol, GetBindingPath(headerCol));
 			// Every keystroke is written to the row, so the counts update while typing.
-			lengthBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			resultFactory.SetBinding(TextBox.TextProperty, lengthBinding);
+			textBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+			resultFactory.SetBinding(TextBox.TextProperty, textBinding);
 			return resultFactory;
 		}
 

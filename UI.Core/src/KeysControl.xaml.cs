@@ -94,12 +94,12 @@ namespace QUABEVIK
                 // All groups take their header from groupName of the dependant that first creates
                 // them. A later dependant sharing the key does not rename the group.
                 header = dep["groupName"].ToString();
-                bool subGrupExist = false;
+                bool subGroupExists = false;
                 DataRow[] subDepends = DataSetHelper.Select(dataSet.Tables["columnInfo"], "name LIKE '" + tabName + "_%' AND dependsOn = '" + dep["name"] + "'", "dependVal");
 
                 if (subDepends.Length != 0)
                 {
-                    subGrupExist = true;
+                    subGroupExists = true;
                     // The last dependant with its own dependants wins. Only one sub-case column
                     // and one subTab are kept, and subGroups holds the sub-groups of that
                     // dependant alone, which its own TabControl takes.
@@ -136,7 +136,7 @@ namespace QUABEVIK
                     var grid = CreateSimpleGrid();
                     AddValueLabel(grid, dep["displayName"].ToString());
                     var relationship = GUIHelper.CreateBinding(client, tabName, dep["name"].ToString(), dep["name"].ToString());
-                    AddControl(grid, relationship, dep["name"].ToString(), false, subGrupExist);
+                    AddControl(grid, relationship, dep["name"].ToString(), false, subGroupExists);
 
                     AddToMainGroup(mainGroups, subKey, header, grid);
                     // A UIElement can have only one logical parent, so every key's group gets a
@@ -280,7 +280,7 @@ namespace QUABEVIK
         /// <summary>
         /// Runs on every edit of the sub-case editor. It resets sub-dependent fields that do not
         /// apply to the new value, then selects the matching tab. If no tab matches, it resets all
-        /// of them and selects the blank tab. A checkbox passes no value, so vle stays empty there.
+        /// of them and selects the blank tab. A checkbox passes no value, so subCaseValue stays empty there.
         /// </summary>
         private void SubGroupHandler(object src, EventArgs e)
         {
@@ -289,10 +289,10 @@ namespace QUABEVIK
                 var dataRowView = masterGrid.SelectedItem as DataRowView;
                 if (dataRowView != null)
                 {
-                    var vle = "";
+                    var subCaseValue = "";
                     if (src is TextBox && ((TextBox)src).Text != null)
                     {
-                        vle = ((TextBox)src).Text;
+                        subCaseValue = ((TextBox)src).Text;
                     }
                     if (src is ComboBox && ((ComboBox)src).SelectedItem != null)
                     {
@@ -300,15 +300,15 @@ namespace QUABEVIK
                         // not the Key, is the sub-case value, and a different item type would
                         // throw here.
                         KeyValuePair<string, string> kvp = (KeyValuePair<string, string>)((ComboBox)src).SelectedItem;
-                        vle = kvp.Value;
+                        subCaseValue = kvp.Value;
                     }
-                    if (subGroups.ContainsKey(vle))
+                    if (subGroups.ContainsKey(subCaseValue))
                     {
                         // A LIKE with no wildcard acts as an equality test here. The name filter
                         // keeps only columns of this table.
                         foreach (DataRow dr in client.dataSet.Tables["columnInfo"].Select("name LIKE '" + tabName + "_%' AND dependsOn LIKE '" + _subCaseColName + "'"))
                         {
-                            if (!CheckValue(dr["dependVal"].ToString(), vle))
+                            if (!CheckValue(dr["dependVal"].ToString(), subCaseValue))
                             {
                                 ClearRowView(dataRowView, dr["name"].ToString());
                             }
@@ -318,7 +318,7 @@ namespace QUABEVIK
                         // in AddToSubGroup.
                         for (int i = 0; i < subTab.Items.Count; i++)
                         {
-                            if ((subTab.Items[i] as TabItem).Header.ToString() == vle)
+                            if ((subTab.Items[i] as TabItem).Header.ToString() == subCaseValue)
                             {
                                 subTab.SelectedIndex = i;
                                 return;
@@ -355,14 +355,14 @@ namespace QUABEVIK
                 var dataRowView = masterGrid.SelectedItem as DataRowView;
                 if (dataRowView != null)
                 {
-                    DataRow casa = dataRowView.Row;
+                    DataRow row = dataRowView.Row;
 
-                    if (mainGroups.ContainsKey(casa[_mainCaseColName].ToString()))
+                    if (mainGroups.ContainsKey(row[_mainCaseColName].ToString()))
                     {
-                        var stackPanel = mainGroups[casa[_mainCaseColName].ToString()];
+                        var group = mainGroups[row[_mainCaseColName].ToString()];
                         // The panel is rebuilt only when the group changes. This avoids clearing
                         // fields again on every cell move within a row of the same case.
-                        if (!IfAlreadyShown(stackPanel))
+                        if (!IfAlreadyShown(group))
                         {
                             foreach (DataRow dr in client.dataSet.Tables["columnInfo"].Select("name LIKE '" + tabName + "_%' AND dependsOn <> ''"))
                             {
@@ -370,7 +370,7 @@ namespace QUABEVIK
                                 // based on the sub-case value.
                                 if (client.dataSet.Tables["columnInfo"].Select("name = '" + dr["name"] + "' AND dependsOn='" + _subCaseColName + "'").Length == 0)
                                 {
-                                    if (!CheckValue(dr["dependVal"].ToString(), casa[_mainCaseColName].ToString()))
+                                    if (!CheckValue(dr["dependVal"].ToString(), row[_mainCaseColName].ToString()))
                                     {
                                         ClearRowView(dataRowView, dr["name"].ToString());
                                     }
@@ -378,8 +378,8 @@ namespace QUABEVIK
                             }
 
                             sidePanel.Children.Clear();
-                            sidePanel.Children.Add(stackPanel);
-                            foreach (ContentControl holder in ((StackPanel)stackPanel.Content).Children.OfType<ContentControl>())
+                            sidePanel.Children.Add(group);
+                            foreach (ContentControl holder in ((StackPanel)group.Content).Children.OfType<ContentControl>())
                             {
                                 var shared = (TabControl)holder.Tag;
                                 if (shared.Parent is ContentControl)
@@ -509,9 +509,9 @@ namespace QUABEVIK
         {
             if (masterGrid.ItemsSource is DataView)
             {
-                foreach (DataRowView R in (DataView)masterGrid.ItemsSource)
+                foreach (DataRowView rowView in (DataView)masterGrid.ItemsSource)
                 {
-                    list.Add(R);
+                    list.Add(rowView);
                 }
             }
         }

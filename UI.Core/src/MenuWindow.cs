@@ -100,9 +100,9 @@ namespace QUABEVIK
         {
             // Looks up this table's capability row in "tablesInfo"; with no matching row no menu
             // items are added and the send, save, read and delete menus keep their default state.
-            DataRow[] row = _client.dataSet.Tables["tablesInfo"].Select("name like '" + _tableName + "'");
-            if (row.Length == 0) return;
-            DataRow r = row[0];
+            DataRow[] rows = _client.dataSet.Tables["tablesInfo"].Select("name like '" + _tableName + "'");
+            if (rows.Length == 0) return;
+            DataRow r = rows[0];
             MenuItem item;
             // Flags are compared with Equals(true), so a DBNull or missing value counts as false
             // rather than throwing.

@@ -85,7 +85,7 @@ namespace QUABEVIK
                 used = true;
             }
 
-            // The master grids are only collected here. Nothing in the shown code reads them.
+            // The master grids are only collected here. Nothing in this class reads them.
             if (used)
             {
                 if (content is IUniqueEnabled)

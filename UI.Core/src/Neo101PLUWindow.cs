@@ -28,10 +28,10 @@ namespace QUABEVIK
                 string nameColumn = DataSetHelper.GetColumnName(tableName, uniqueColumn);
                 string idUniqueColumn = DataSetHelper.GetColumnName(tableName, "id_unique");
                 string codeColumn = DataSetHelper.GetColumnName(tableName, "KodKreskowy");
-                var n1 = new NameUniqueChecker(client.dataSet.Tables[tableName], nameColumn);
+                var nameChecker = new NameUniqueChecker(client.dataSet.Tables[tableName], nameColumn);
                 // Checks barcode uniqueness across the main table and the extra codes in "PLUEAN",
                 // whose rows are linked to the main row by "PLU_id".
-                var n2 = new MasterDetailUniqueChecker<string, string>(
+                var barcodeChecker = new MasterDetailUniqueChecker<string, string>(
                     client.dataSet.Tables[tableName], codeColumn, (val) => val.ToString(),
                     idUniqueColumn, new[] { client.dataSet.Tables["PLUEAN"] }, new[] { DataSetHelper.GetColumnName("PLUEAN", "KodKreskowy") },
                     new[] { DataSetHelper.GetColumnName("PLUEAN", "PLU_id") });
@@ -39,7 +39,7 @@ namespace QUABEVIK
                 // The arrays are parallel: entry 0 checks names, entry 1 checks barcodes, each
                 // against the same table with its own key column pair.
                 return new MultiUniqueControl(client, tabControl, new[] { client.dataSet.Tables[tableName], client.dataSet.Tables[tableName] },
-                                                             new[] {nameColumn, codeColumn }, new[] { n1 as IUniqueChecker, n2 as IUniqueChecker },
+                                                             new[] {nameColumn, codeColumn }, new IUniqueChecker[] { nameChecker, barcodeChecker },
                                                              new[] { new[] {idUniqueColumn, nameColumn }, new[] { idUniqueColumn, codeColumn } }
                     );
             }

@@ -13,11 +13,11 @@ namespace QUABEVIK
 
         static Neo102PLUWindow()
         {
-            TabDefinition[] Definitions = new TabDefinition[3];
+            TabDefinition[] definitions = new TabDefinition[3];
             
             // All three tabs read the same PLUcodes table and are told apart only by the "typ"
             // value: 0 for plain codes, 1 for sets, 2 for ePLU.
-            Definitions[0] = new TabDefinition
+            definitions[0] = new TabDefinition
             {
                 Name = "Kody PLU",
                 TableName = "PLUcodes",
@@ -34,7 +34,7 @@ namespace QUABEVIK
                     }
             };
             
-            Definitions[1] = new TabDefinition
+            definitions[1] = new TabDefinition
             {
                 Name = "Zestawy",
                 TableName = "PLUcodes",
@@ -51,7 +51,7 @@ namespace QUABEVIK
                     }
             };
             // This tab has no dependent detail table.
-            Definitions[2] = new TabDefinition
+            definitions[2] = new TabDefinition
             {
                 Name = "ePLU",
                 TableName = "PLUcodes",
@@ -63,7 +63,7 @@ namespace QUABEVIK
             
             // The definitions are passed through UpdateColumnNames before being stored, and only
             // that result is kept in Def.
-            Def = TabDefinition.UpdateColumnNames(Definitions);
+            Def = TabDefinition.UpdateColumnNames(definitions);
         }
 
         /// <summary>
@@ -79,32 +79,31 @@ namespace QUABEVIK
             {
                 string mainFieldName = DataSetHelper.GetColumnName(tableName, unique);
                 string primaryKeyName = DataSetHelper.GetColumnName(tableName, "id_unique");
-                string detailFieldName = DataSetHelper.GetColumnName(tableName, "KodKreskowy");
+                string barcodeFieldName = DataSetHelper.GetColumnName(tableName, "KodKreskowy");
 
                 // The first checker keeps values in the column named by "uniqueColumn" distinct
                 // within the main table.
-                NameUniqueChecker checker1 = new NameUniqueChecker(client.dataSet.Tables[tableName], mainFieldName);
+                NameUniqueChecker nameChecker = new NameUniqueChecker(client.dataSet.Tables[tableName], mainFieldName);
                 // The second checker treats a barcode as taken if it appears in the main table's
                 // KodKreskowy or in any PLUEAN row; PLU_id links extra barcodes back to their
                 // owner through id_unique.
-                MasterDetailUniqueChecker<string, string> checker2 = new MasterDetailUniqueChecker<string,string>(
-                        client.dataSet.Tables[tableName], detailFieldName, delegate(string x) { return x.ToString(); },
+                MasterDetailUniqueChecker<string, string> barcodeChecker = new MasterDetailUniqueChecker<string,string>(
+                        client.dataSet.Tables[tableName], barcodeFieldName, delegate(string x) { return x.ToString(); },
                         primaryKeyName, new System.Data.DataTable[] { client.dataSet.Tables["PLUEAN"] },
                         new string[] { DataSetHelper.GetColumnName("PLUEAN", "KodKreskowy") },
                         new string[] { DataSetHelper.GetColumnName("PLUEAN", "PLU_id") });
 
                 // The tables, field names, checkers and key/field pairs are matched by position,
                 // so all four arrays must keep the same order and length.
-                MultiUniqueControl unqControl = new MultiUniqueControl(client, tabbedContent,
+                return new MultiUniqueControl(client, tabbedContent,
                     new System.Data.DataTable[] { client.dataSet.Tables[tableName], client.dataSet.Tables[tableName] },
-                    new string[] { mainFieldName, detailFieldName },
-                    new IUniqueChecker[] { checker1, checker2 },
+                    new string[] { mainFieldName, barcodeFieldName },
+                    new IUniqueChecker[] { nameChecker, barcodeChecker },
                     new string[][] {
                         new string[] { primaryKeyName, mainFieldName },
-                        new string[] { primaryKeyName, detailFieldName }
+                        new string[] { primaryKeyName, barcodeFieldName }
                     }
                 );
-                return unqControl;
             }
 
             return tabbedContent;

@@ -6,11 +6,11 @@ namespace QUABEVIK
 {
     public class OneItemExecuteDisplayWindow : ExecuteBtnWindow
     {
-        public OneItemExecuteDisplayWindow(POSClient obj, string tableName, Window owner):base(obj, tableName, owner)
+        public OneItemExecuteDisplayWindow(POSClient client, string tableName, Window owner):base(client, tableName, owner)
         {
             // Differs from OneItemExecuteWindow only by a 250 column width and stretched combo
             // boxes.
-            var items = new OneItemListControl(obj, tableName) { DefaultColumnLength = 250, ComboBoxAlignment = HorizontalAlignment.Stretch };
+            var items = new OneItemListControl(client, tableName) { DefaultColumnLength = 250, ComboBoxAlignment = HorizontalAlignment.Stretch };
             InnerContent = items;
         }
     }

@@ -7,10 +7,10 @@ namespace QUABEVIK
 {
 	public class OneItemExecuteWindow : ExecuteBtnWindow
 	{
-		public OneItemExecuteWindow(POSClient obj, string tableName, Window owner):base(obj, tableName, owner)
+		public OneItemExecuteWindow(POSClient client, string tableName, Window owner):base(client, tableName, owner)
 		{
             // Same as the display variant but with the list control's default layout.
-            var items = new OneItemListControl(obj, tableName);
+            var items = new OneItemListControl(client, tableName);
 			InnerContent = items;
 		}
 	}

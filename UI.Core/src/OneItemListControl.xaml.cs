@@ -50,10 +50,10 @@ namespace QUABEVIK
         }
 
 
-        public OneItemListControl(POSClient obj, string tableName)
+        public OneItemListControl(POSClient client, string tableName)
         {
             InitializeComponent();
-            this.client = obj;
+            this.client = client;
             this.tabName = tableName;
             // "readOnly" is read from the table info and defaults to false. It disables every
             // value control, whatever each column's own setting.
@@ -61,7 +61,7 @@ namespace QUABEVIK
         }
 
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // The form is built on Loaded, not in the constructor, so it is rebuilt each time the
             // control is loaded again, on an emptied panel.

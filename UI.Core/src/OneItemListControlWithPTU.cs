@@ -10,7 +10,7 @@ namespace QUABEVIK
 {
     public class OneItemListControlWithPTU : OneItemListControl
     {
-        public OneItemListControlWithPTU(POSClient obj, string tableName) : base(obj, tableName) { }
+        public OneItemListControlWithPTU(POSClient client, string tableName) : base(client, tableName) { }
 
         protected override void  CreateValueItem(POSClient client, DataTable table, string columnName, Type columnType, bool isDisabled, Grid grid)
         {

@@ -10,9 +10,9 @@ namespace QUABEVIK
 		/// <summary>
 		/// Read and write buttons around a single-table list.
 		/// </summary>
-		public OneItemListWindow(POSClient obj, string tableName, Window owner):base(obj, tableName, owner)
+		public OneItemListWindow(POSClient client, string tableName, Window owner):base(client, tableName, owner)
 		{
-            var items = new OneItemListControl(obj, tableName);
+            var items = new OneItemListControl(client, tableName);
 			InnerContent = items;
 		}
 	}

@@ -10,10 +10,10 @@ namespace QUABEVIK
         /// <summary>
         /// Like OneItemListWindow, but the list control also handles the PTU (tax rate) column.
         /// </summary>
-        public OneItemListWindowWithPTU(POSClient obj, string tableName, Window owner)
-            :base(obj, tableName, owner)
+        public OneItemListWindowWithPTU(POSClient client, string tableName, Window owner)
+            :base(client, tableName, owner)
 		{
-            var items = new OneItemListControlWithPTU(obj, tableName);
+            var items = new OneItemListControlWithPTU(client, tableName);
 			InnerContent = items;
 		}
 	}

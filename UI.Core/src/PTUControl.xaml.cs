@@ -29,10 +29,10 @@ namespace QUABEVIK
 
 
 
-        public PTUControl(POSClient obj, string tableName)
+        public PTUControl(POSClient client, string tableName)
         {
             InitializeComponent();
-            this.client = obj;
+            this.client = client;
             this.tabName = tableName;
             readOnly = DataSetHelper.GetTableInfo<bool>(client.dataSet, tableName, "readOnly", false);
         }

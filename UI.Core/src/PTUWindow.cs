@@ -10,10 +10,10 @@ namespace QUABEVIK
         /// <summary>
         /// Read and write buttons around the tax-rate table editor.
         /// </summary>
-        public PTUWindow(POSClient obj, string tableName, Window owner)
-            : base(obj, tableName, owner)
+        public PTUWindow(POSClient client, string tableName, Window owner)
+            : base(client, tableName, owner)
 		{
-            var items = new PTUControl(obj, tableName);
+            var items = new PTUControl(client, tableName);
 			InnerContent = items;
 		}
 

@@ -96,7 +96,6 @@ namespace QUABEVIK
         {
             InitializeComponent();
 
-            tabsInfo = new DataTable();
             tabsInfo = tableInfos.Copy();
             checkedTables = new ArrayList();
             this.client = client;

@@ -7,7 +7,7 @@ using Modules.Core;
 namespace QUABEVIK {
     public class TimeOneItemListWindow: OneItemListWindow
     {
-        public TimeOneItemListWindow(POSClient obj, string tableName, Window owner):base(obj, tableName, owner)
+        public TimeOneItemListWindow(POSClient client, string tableName, Window owner):base(client, tableName, owner)
         {
         }
 

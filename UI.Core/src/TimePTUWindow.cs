@@ -19,8 +19,8 @@ namespace QUABEVIK
         /// </summary>
         protected string ptuOrder;
 
-        public TimePTUWindow(POSClient obj, string tableName, Window owner, string dateTimeTable, string ptuOrder)
-            : base(obj, tableName, owner)
+        public TimePTUWindow(POSClient client, string tableName, Window owner, string dateTimeTable, string ptuOrder)
+            : base(client, tableName, owner)
         {
             this.dateTimeTable = dateTimeTable;
             this.ptuOrder = ptuOrder;

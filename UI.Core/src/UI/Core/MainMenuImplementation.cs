@@ -136,9 +136,7 @@ namespace UI.Core
                 // this loop is reading.
                 DataTable infoTable = client.dataSet.Tables["tablesInfo"].Copy();
 
-                // Equals is used because ClearTables may be a nullable or boxed value; only an
-                // explicit true clears the tables.
-                if (Equals(tableCheckWindow.ClearTables, true))
+                if (tableCheckWindow.ClearTables)
                 {
                     DataRow[] tablesInfoRow = new DataRow[tableCheckWindow.CheckedTables.Count];
                     int rowNo = 0;
@@ -254,14 +252,12 @@ namespace UI.Core
 
         private static Microsoft.Win32.OpenFileDialog CreateOpenFileDialog()
         {
-            var result = new Microsoft.Win32.OpenFileDialog
+            return new Microsoft.Win32.OpenFileDialog
             {
                 CheckFileExists = true,
                 CheckPathExists = true,
                 AddExtension = true
             };
-
-            return result;
         }
 
         public void ReadData()
@@ -398,10 +394,9 @@ namespace UI.Core
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
-            var senderMenuItem = sender as MenuItem;
-            if (senderMenuItem == null) return;
+            var item = sender as MenuItem;
+            if (item == null) return;
             
-            MenuItem item = senderMenuItem;               
             ShowWindow(item.Header.ToString(), item.Name);
         }
 
@@ -683,7 +678,7 @@ namespace UI.Core
 
             DataTable infoTable = client.dataSet.Tables["tablesInfo"].Copy();
 
-            if (Equals(tableCheckWindow.ClearTables, true))
+            if (tableCheckWindow.ClearTables)
             {
                 DataRow[] tablesInfoRow = new DataRow[tableCheckWindow.CheckedTables.Count];
                 int rowNo = 0;

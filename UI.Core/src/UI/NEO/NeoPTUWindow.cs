@@ -9,8 +9,8 @@ namespace UI.NEO
         /// <summary>
         /// Binds the Neo device to the "DateTime" table and the SendPTU method.
         /// </summary>
-        public NeoPTUWindow(POSClient obj, string tableName, Window owner)
-            : base(obj, tableName, owner, "DateTime", "SendPTU")
+        public NeoPTUWindow(POSClient client, string tableName, Window owner)
+            : base(client, tableName, owner, "DateTime", "SendPTU")
 		{
 		}
     }
